@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public sealed class ButterflyEntry : MonoBehaviour
+{
+    public Image background;
+    public RawImage icon;
+    public string dialogPath;
+    public Texture texture;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+// ####################################################################
+// #################### Region: Stekerei Trigger ######################
+// ####################################################################
+
+#region Region: Stekerei Trigger
+public sealed class CombatMelee : StateMachineBehaviour
+{
+    [SerializeField] private string animTriggerName;
+
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateinfo, int layerindex)
+    {
+        var anim2 = GameObject.Find("StampferHolder").GetComponent<Animator>();
+        anim2.SetTrigger(animTriggerName);
+    }
+}
+#endregion

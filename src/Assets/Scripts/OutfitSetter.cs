@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class OutfitSetter : MonoBehaviour
+{
+    public abstract void RefreshOutfit();
+}

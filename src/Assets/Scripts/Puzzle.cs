@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public abstract class Puzzle : MonoBehaviour
+{
+    protected bool finishedPuzzle;
+    public void SetFinalState()
+    {
+        finishedPuzzle = true;
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public sealed class Resetcam : MonoBehaviour
+{
+	[SerializeField] private GameObject oldcam;
+	[SerializeField] private GameObject newcam;
+
+	private void OnTriggerEnter(Collider col)
+	{
+		Player player = col.GetComponent<Player>();
+
+		if(!PlayerInfo.IsPlayer(player))
+		{
+			return;
+		}
+
+		oldcam = GameObject.Find("Cutscenecam");
+		newcam = GameObject.Find("RealCamera");
+		oldcam.SetActive(false);
+		newcam.SetActive(true);
+	}
+
+}

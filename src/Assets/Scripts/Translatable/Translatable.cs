@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public abstract class Translatable : MonoBehaviour {
+    protected void Start() {
+        ReloadText();
+    }
+
+    public abstract void ReloadText();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[DisallowMultipleComponent]
+public sealed class DialogContinuer : MonoBehaviour
+{
+    public void ContinueDialog()
+    {
+        DialogManager.ContinueDialog();
+    }
+}

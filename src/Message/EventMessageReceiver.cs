@@ -1,0 +1,11 @@
+using UltEvents;
+using UnityEngine;
+
+public sealed class EventMessageReceiver : MessageReceiver {
+	[SerializeField]
+	private UltEvent reaction;
+
+	public override void OnMessageReceived() {
+		reaction.Invoke();
+	}
+}

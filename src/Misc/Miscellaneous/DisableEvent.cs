@@ -1,0 +1,11 @@
+using UltEvents;
+using UnityEngine;
+
+public sealed class DisableEvent : MonoBehaviour {
+    [SerializeField]
+    private UltEvent disableEvent;
+
+    private void OnDisable() {
+        disableEvent.Invoke();
+    }
+}

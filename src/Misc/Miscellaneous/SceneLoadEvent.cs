@@ -1,0 +1,11 @@
+using UltEvents;
+using UnityEngine;
+
+public sealed class SceneLoadEvent : MonoBehaviour {
+    [SerializeField]
+    private UltEvent onSceneLoaded;
+
+    public void Invoke() {
+        onSceneLoaded.Invoke();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
+using UnityEngine.SceneManagement;
+public sealed class BasicMenu : AbstractMenu
+{
+    }

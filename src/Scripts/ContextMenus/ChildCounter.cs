@@ -1,0 +1,7 @@
+using UnityEngine;
+using UltEvents;
+
+public sealed class ChildCounter : MonoBehaviour
+{
+    public uint requiredChildCount;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public sealed class DestroyParent : MonoBehaviour {
+    void OnDestroy()
+    {
+        Destroy(transform.parent.gameObject);
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public sealed class ResetRegion : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider col)
+    {
+        if (!PlayerInfo.IsPlayer(col.GetComponentInParent<Player>())) return;
+        
+        PlayerInfo.Respawn();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "ScriptableObjects/WordVariable")]
+public class WordVariable : ScriptableObject
+{
+    public Essence[] essences;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class PathGetter : MonoBehaviour
+{
+    public abstract uint nextPath { get; }
+}

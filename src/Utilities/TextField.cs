@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public sealed class TextField : MonoBehaviour {
+    public Image selection, background;
+}
