@@ -1,0 +1,7 @@
+public enum InputType
+{
+	Keyboard,
+	PlayStation,
+	Switch,
+	XBox
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct AudioFrame
+{
+    public int frame;
+    public SoundSet sound;
+}

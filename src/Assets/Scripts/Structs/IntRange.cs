@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct IntRange
+{
+    public int start;
+    public int count;
+}

@@ -1,0 +1,7 @@
+public enum Order
+{
+    OrderedFromStart,
+    OrderedRandomStart,
+    Random,
+    RandomNoRepeat
+}

@@ -1,0 +1,5 @@
+// Index into Savegame.progress.
+public enum QuestCase : byte
+{
+    Oddo = 12,
+}

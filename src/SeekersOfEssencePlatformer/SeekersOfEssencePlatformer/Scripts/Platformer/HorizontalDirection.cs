@@ -1,0 +1,5 @@
+public enum HorizontalDirection
+{
+    Left,
+    Right
+}

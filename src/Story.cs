@@ -1,0 +1,5 @@
+// Index into Savegame.progress.
+public enum Story : byte
+{
+  ButterflyStory = 11,
+}

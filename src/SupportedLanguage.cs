@@ -1,0 +1,13 @@
+// Stored as a byte in the settings file: keep the order.
+public enum SupportedLanguage : byte
+{
+  English,
+  German,
+  Spanish,
+  Portuguese,
+  Japanese,
+  French,
+  Korean,
+  SimplifiedChinese,
+  TraditionalChinese,
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine's AudioRolloffMode enum: written from the callers in src/.
+namespace UnityEngine
+{
+    public enum AudioRolloffMode
+    {
+        Logarithmic = 0,
+        Linear = 1,
+        Custom = 2
+    }
+}
