@@ -3,23 +3,16 @@ using Xunit;
 
 public class TimerTests
 {
-    sealed class Counter : MonoBehaviour
-    {
-        public int calls;
-        public void Count() => calls++;
-    }
-
     [Fact]
     public void TimerPlaysItsTicksAndEndsAfterItsTime()
     {
         EngineHost.Reset();
-        Counter counter = null;
+        Counter counter;
         Timer timer = null;
         AudioSource tick = null, end = null;
         EngineHost.Build(() =>
         {
             var go = new GameObject("Timer");
-            counter = go.AddComponent<Counter>();
             tick = go.AddComponent<AudioSource>();
             end = go.AddComponent<AudioSource>();
             tick.clip = AudioClip.Create("tick", 44100 * 10, 1, 44100, false);
@@ -29,8 +22,7 @@ public class TimerTests
             EngineHost.Set(timer, "tick", tick);
             EngineHost.Set(timer, "end", end);
         });
-        var endTimer = (UltEvents.UltEvent)typeof(Timer).GetField("endTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(timer);
-        endTimer.AddPersistentCall(counter, nameof(Counter.Count));
+        counter = TestScene.CountCalls(timer.gameObject, TestScene.Field<UltEvents.UltEvent>(timer, "endTimer"));
 
         timer.StartTimer();
         EngineHost.Step(60);
