@@ -115,7 +115,7 @@ public sealed class IceMissile : HomingMissile
             return;
         }
 
-        if (maxBounces > 0 && !(bool)collision.collider.GetComponentInParent<Entities.Entity>())
+        if (maxBounces > 0 && !(bool)collision.collider.GetComponentInParent<Entity>())
         {
             phase = Phase.Shake;
             time = 0f;

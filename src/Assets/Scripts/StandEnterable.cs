@@ -14,10 +14,10 @@ public sealed class StandEnterable : Enterable, StandAction
     private UltEvent leaveEvent = null;
 
     [SerializeField]
-    private Player.Action leaveAction = null;
+    private Player.Action leaveAction = 0;
 
     [SerializeField]
-    private Player.Action leftAction = null;
+    private Player.Action leftAction = 0;
 
     bool useKinematic = false;
     protected override sealed Vector3 exitPosition

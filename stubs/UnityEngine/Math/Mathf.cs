@@ -26,6 +26,15 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
+        public static float Max(params float[] values)
+        {
+            float max = values.Length > 0 ? values[0] : 0f;
+            foreach (float value in values)
+            {
+                max = Max(max, value);
+            }
+            return max;
+        }
 
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 

@@ -9,6 +9,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, int> propertyIds = new Dictionary<string, int>();
         private static readonly Dictionary<string, Shader> shadersByName = new Dictionary<string, Shader>();
         private static readonly Dictionary<int, float> globalFloats = new Dictionary<int, float>();
+        private static readonly Dictionary<int, Vector4> globalVectors = new Dictionary<int, Vector4>();
 
         private Shader()
         {
@@ -54,5 +55,16 @@ namespace UnityEngine
                 globalFloats[id] = value;
             }
         }
+
+        public static void SetGlobalVector(string name, Vector4 value)
+        {
+            int id = PropertyToID(name);
+            lock (gate)
+            {
+                globalVectors[id] = value;
+            }
+        }
+
+        public static void SetGlobalColor(string name, Color value) => SetGlobalVector(name, new Vector4(value.r, value.g, value.b, value.a));
     }
 }

@@ -3,7 +3,8 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3
+        RGB24 = 3,
+        RGBA32 = 4
     }
 
     public enum FilterMode

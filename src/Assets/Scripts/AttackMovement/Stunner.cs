@@ -14,7 +14,7 @@ public sealed class Stunner : MonoBehaviour {
     void OnTriggerEnter(Collider col) {
         Stunnable stun = col.GetComponent<Stunnable>();
 
-        if (!stun) {
+        if (stun == null) {
             return;
         }
 
@@ -24,7 +24,7 @@ public sealed class Stunner : MonoBehaviour {
     void OnTriggerExit(Collider col) {
         Stunnable stun = col.GetComponent<Stunnable>();
 
-        if (!stun) {
+        if (stun == null) {
             return;
         }
 

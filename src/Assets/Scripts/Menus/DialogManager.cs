@@ -291,7 +291,7 @@ public sealed partial class DialogManager : MonoBehaviour {
         self.next = true;
     }
 
-    public static void StartDialog(DialogData data, object[] objects, byte ignore) {
+    public static void StartDialog(DialogData data, object[] objects, byte ignore = 0) {
         PlayerInfo.GetMainPlayer().StopActions();
         self.InternStartDialog(data, objects, ignore);
     }

@@ -6,7 +6,7 @@ public abstract class TranslatableString<Font> : Translatable {
     [SerializeField] string textKey = null;
     [SerializeField] string prefix = null;
     [SerializeField] string suffix = null;
-    [SerializeField] OverrideList<Font> font = null;
+    [SerializeField] OverrideList<Font> font;
 
     public void SetKey(string key) {
         textKey = key;

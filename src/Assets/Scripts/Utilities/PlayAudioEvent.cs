@@ -65,7 +65,7 @@ public sealed class PlayAudio : MonoBehaviour
     {
         source.Stop();
     }
-    public static IEnumerator FadeOut(AudioSource audioSource, float FadeTime, PlayAudio source, float WaitTime)
+    public static IEnumerator FadeOut(AudioSource audioSource, float FadeTime, PlayAudio source, float WaitTime = 0f)
     {
         source.cr_running = true;
         float startVolume = audioSource.volume;
@@ -103,6 +103,7 @@ public sealed class PlayAudio : MonoBehaviour
         source.PlayOneShot(audioClipArray[index]);
     }
     public void PlayClip(int index) => PlayClip((uint)index);
+    public void PlayClip() => source.PlayOneShot(RandomClip());
 
     public void MuteAudio()
     {

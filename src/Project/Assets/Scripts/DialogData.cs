@@ -200,13 +200,13 @@ public sealed class DialogData
     public bool largeAnswers;
     public bool optional;
     public int realEnd { get; private set; }
-    public void Parse(string path, string name)
+    public bool Parse(string path, string name)
     {
         var textAsset = Resources.Load<TextAsset>(Settings.LanguagePath() + "/Dialogs/" + path);
         if (!textAsset)
         {
             Debug.LogError("Datei '" + path + "' für Objekt " + name + " existiert nicht");
-            return;
+            return false;
         }
         var text = textAsset.text;
         var lines = text.Split('\n');
@@ -219,6 +219,7 @@ public sealed class DialogData
             var cr = crs[index];
             cr.scale = cr.renderer.transform.localScale;
         }
+        return true;
     }
     public string ExtractText()
     {

@@ -151,7 +151,7 @@ public sealed class Strohballen2 : MonoBehaviour
 	{
 		yield return Utilities.yieldFixedUpdate;
 		woodAnimator.gameObject.SetActive(value: false);
-		strawEssence.TryChangeEssence(essenceWood, playEffects: false);
+		strawEssence.TryChangeEssence(essenceWood, blink: false);
 		strawAnimator.Play("SwimmingOnRiver");
 		state = StrawState.Floating;
 		finishEvent.Invoke();

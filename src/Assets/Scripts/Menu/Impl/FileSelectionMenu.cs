@@ -26,6 +26,8 @@ public sealed class FileSelectionMenu : AbstractMenu
     private Selection minimumSelection;
     private Selection maximumSelection;
 
+    private void Awake() => Settings.Load();
+
     protected override void ResetSelection()
     {
         var path = Application.persistentDataPath + "/savegame.dat";
