@@ -255,7 +255,11 @@ namespace UnityEngine
                 ReportException(e.InnerException ?? e);
                 return null;
             }
-            Cloner.FillSerializedDefaults(c);
+            if (deferDepth > 0 || go.transform == null || go.transform.root.gameObject.isAsset)
+            {
+                // built as a scene or prefab asset: the loader's stored values; a script added while playing keeps its own
+                Cloner.FillSerializedDefaults(c);
+            }
             c.AttachTo(go);
             go.components.Add(c);
             components.Add(c);
