@@ -102,7 +102,8 @@ public sealed class PlayerInfo : MonoBehaviour
         {
             _cameraHidden = value;
             foreach (var data in Players())
-                data.camera.enabled = !value;
+                data.cameraController.gameObject.SetActive(!value);
+            // A hidden camera's trigger leaves its camera regions without exit messages; shown again, it enters them anew.
             if (value)
                 foreach (var activator in cameraActivators.ToArray())
                     activator.ExitAll();
@@ -278,7 +279,7 @@ public sealed class PlayerInfo : MonoBehaviour
     public static void Respawn()
     {
         var data = GetPlayer();
-        if (data == null)
+        if (data == null || isFading)
             return;
         blocked = true;
         Fade(() =>

@@ -1,7 +1,8 @@
 using UltEvents;
 using UnityEngine;
 
-// Solves the auto-switching cards when each card shows its essence of the solution: the cards stop switching.
+// Solves the auto-switching cards when each card shows its essence of the solution: the cards stop switching
+// and can no longer be turned.
 public sealed class AutoSwitchCardsController : MonoBehaviour
 {
 	[SerializeField] private CardSwitcher[] switchers;
@@ -24,7 +25,10 @@ public sealed class AutoSwitchCardsController : MonoBehaviour
 
 		solved = true;
 		foreach (CardSwitcher switcher in switchers)
+		{
 			switcher.autoSwitch = false;
+			switcher.attackable = false;
+		}
 		onSolved.Invoke();
 	}
 }

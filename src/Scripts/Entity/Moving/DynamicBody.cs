@@ -73,14 +73,14 @@ public sealed class DynamicBody : MonoBehaviour {
         set { rigidbody.velocity = value; }
     }
     public void Accelerate(Vector3 acc) {
-        rigidbody.AddForce(acc, ForceMode.Acceleration);
+        rigidbody.AddForce(acc, ForceMode.VelocityChange);
     }
     public void Accelerate(Vector3 acc, Rigidbody other) {
         if (other && !other.isKinematic) {
             var thisMass = rigidbody.mass;
             var otherMass = other.mass;
             Accelerate(acc);
-            other.AddForce(-acc * (thisMass / otherMass), ForceMode.Acceleration);
+            other.AddForce(-acc * (thisMass / otherMass), ForceMode.VelocityChange);
         }
         else {
             Accelerate(acc);

@@ -15,11 +15,23 @@ namespace MapMinimap
         [SerializeField] private float maxScale = 4f;
 
         public bool grab { get; set; }
-        public Vector2 mouse { get; set; }
         public float zoom { get; set; }
 
         private Vector2 movement;
-        private Vector2 lastMouse;
+        private Vector2 pointer;
+
+        public Vector2 mouse
+        {
+            get => pointer;
+            set
+            {
+                if (grab)
+                {
+                    map.anchoredPosition += value - pointer;
+                }
+                pointer = value;
+            }
+        }
 
         private void Awake()
         {
@@ -33,13 +45,7 @@ namespace MapMinimap
 
         private void Update()
         {
-            var position = map.anchoredPosition - movement * (moveSpeed * Time.unscaledDeltaTime);
-            if (grab)
-            {
-                position += mouse - lastMouse;
-            }
-            lastMouse = mouse;
-            map.anchoredPosition = position;
+            map.anchoredPosition -= movement * (moveSpeed * Time.unscaledDeltaTime);
 
             var scale = Mathf.Clamp(map.localScale.x * (1f + zoom * zoomSpeed * Time.unscaledDeltaTime), minScale, maxScale);
             map.localScale = new Vector3(scale, scale, 1f);

@@ -20,8 +20,6 @@ public sealed class EtoiClean : EtoiStates
             return;
         }
 
-        player.absoluteMovement = Vector3.zero;
-
         if (!etoi.particle[0].isPlaying)
         {
             player.transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(etoi.dirtCenter - player.transform.position, Vector3.up));

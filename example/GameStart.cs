@@ -1,0 +1,341 @@
+using System.IO;
+using TMPro;
+using UltEvents;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The host's part of starting the game, as Unity does it from the build settings: build scene 1, the title, and build
+/// scene 2, the world, built from the game's own classes with the fields the scenes set. Then a player's input: it
+/// chooses New game on the title and walks in the world. Everything else is the game's doing.
+/// </summary>
+public static class GameStart
+{
+    public const string TitleScene = "Title", WorldScene = "World", StartPoint = "Start";
+
+    private static TextWriter log = TextWriter.Null;
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene(TitleScene, 1, BuildTitle);
+        EngineHost.RegisterScene(WorldScene, 2, BuildWorld);
+    }
+
+    /// <summary>Starts at the title, chooses New game and runs until the game has loaded the world; false if it never does.</summary>
+    public static bool StartNewGame(TextWriter output)
+    {
+        log = output;
+        SceneManager.sceneLoaded += (scene, mode) => log.WriteLine($"[frame {Time.frameCount}] scene {scene.buildIndex} '{scene.name}' loaded");
+        SceneManager.LoadScene(1);
+        EngineHost.Step(40); // the title fades in; the menu waits for it
+        LogSelection();
+        foreach (var action in new[] { "Down", "Up", "Submit" })
+        {
+            Press(action);
+            LogSelection();
+        }
+        for (var frame = 0; frame < 120 && SceneManager.GetActiveScene().buildIndex != 2; frame++)
+            EngineHost.Step();
+        EngineHost.Step(2); // the world's first frame: PlayerInfo spawns the player at the savegame's check point
+        return SceneManager.GetActiveScene().buildIndex == 2;
+    }
+
+    /// <summary>Holds the movement stick in a direction (x: right, y: forward) for some frames, then lets go.</summary>
+    public static void Walk(Vector2 direction, int frames)
+    {
+        Send("Movement", direction);
+        EngineHost.Step(frames);
+        Send("Movement", Vector2.zero);
+        EngineHost.Step(30);
+    }
+
+    public static void Run(TextWriter output)
+    {
+        if (!StartNewGame(output))
+        {
+            output.WriteLine("The world was not loaded.");
+            return;
+        }
+        var player = PlayerInfo.GetMainPlayer();
+        output.WriteLine($"persistentDataPath: {Application.persistentDataPath}");
+        output.WriteLine($"savegame location: {Savegame.self.location.scene}/{Savegame.self.location.point}, demo: {Settings.gameType}");
+        output.WriteLine($"player at {player.transform.position} (check point '{StartPoint}' at {GameObject.Find(StartPoint).transform.position}), coins {Inventory.coinCount}");
+        output.WriteLine("walking forward ...");
+        Walk(new Vector2(0, 1), 120);
+        output.WriteLine($"player at {player.transform.position}, grounded {player.isGrounded}, coins {Inventory.coinCount}");
+        output.WriteLine($"script exceptions: {EngineHost.Exceptions.Count}");
+    }
+
+    private static void LogSelection()
+    {
+        foreach (var slot in Object.FindObjectsOfType<FileMenuButton>())
+            if (slot.waveSwitcher.open)
+                log.WriteLine($"[frame {Time.frameCount}] title menu: '{slot.text.text}' selected");
+    }
+
+    private static void Press(string action)
+    {
+        Send(action, true);
+        EngineHost.Step();
+        Send(action, false);
+        EngineHost.Step(5);
+    }
+
+    private static void Send(string action, object value)
+    {
+        log.WriteLine($"[frame {Time.frameCount}] input {action} = {value}");
+        if (!Object.FindObjectOfType<PlayerInput>().Send(action, value))
+            log.WriteLine($"input '{action}' went to no enabled action");
+    }
+
+    private static UltEvent Logged(string text)
+    {
+        var ultEvent = new UltEvent();
+        ultEvent.DynamicCalls += () => log.WriteLine($"[frame {Time.frameCount}] {text}");
+        return ultEvent;
+    }
+
+    private static GameObject Child(GameObject parent, string name, Vector3 localPosition = default)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        child.transform.localPosition = localPosition;
+        return child;
+    }
+
+    private static Sprite NewSprite() => Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0, 0, 1, 1), Vector2.zero);
+
+    #region Both scenes
+
+    /// <summary>The input rig: the player input with the project's action maps, read by the player controller and the menus.</summary>
+    private static PlayerController BuildInput()
+    {
+        var actions = ScriptableObject.CreateInstance<InputActionAsset>();
+        var player = actions.AddActionMap("Default");
+        foreach (var name in new[] { "Movement", "SmoothMovement", "CameraMovement", "CameraDirectMovement", "Jump", "Attack", "Throw", "Talk", "Special", "Run", "Scan", "Apply", "Pause", "Map", "Quests" })
+            player.AddAction(name);
+        var menu = actions.AddActionMap("Menu");
+        foreach (var name in new[] { "Up", "Down", "Left", "Right", "TabLeft", "TabRight", "Submit", "Cancel", "Start", "ExitPad", "Draw", "Mouse", "Zoom", "Move" })
+            menu.AddAction(name);
+
+        var input = new GameObject("Input");
+        var controller = input.AddComponent<PlayerController>();
+        var playerInput = input.GetComponent<PlayerInput>();
+        playerInput.actions = actions;
+        playerInput.defaultActionMap = "Default";
+        input.AddComponent<MenuUpdater>();
+        return controller;
+    }
+
+    private static Fader BuildFader()
+    {
+        var fader = new GameObject("Fader");
+        fader.AddComponent<Canvas>();
+        return fader.AddComponent<Fader>();
+    }
+
+    #endregion
+
+    #region Scene 1: the title
+
+    private static void BuildTitle()
+    {
+        BuildInput();
+        var fader = BuildFader();
+        var initialState = new Savegame("", new SaveLocation { scene = WorldScene, point = StartPoint }) { name = "Initial State" };
+        var defaultSprite = NewSprite();
+        var selectedSprite = NewSprite();
+
+        var settings = new GameObject("Settings Menu");
+        settings.SetActive(false);
+        var settingsMenu = settings.AddComponent<SettingsMenu>();
+        EngineHost.Set(settingsMenu, "translationFile", "Settings");
+        foreach (var key in new[] { "on", "off", "horizontal", "vertical", "camera" })
+            EngineHost.Set(settingsMenu, key + "Key", char.ToUpper(key[0]) + key.Substring(1));
+        var fields = new System.Collections.Generic.List<SettingsField>();
+        for (var i = 0; i < 14; i++) // camera and target invert, five sliders, shortcuts, compass, language, reset, exit
+        {
+            var entry = Child(settings, "Entry " + i);
+            var field = Child(entry, "Field").AddComponent<SettingsField>();
+            field.image = field.gameObject.AddComponent<Image>();
+            field.parameter = Child(entry, "Parameter").AddComponent<TextMeshProUGUI>();
+            field.status = Child(entry, "Status").AddComponent<TextMeshProUGUI>();
+            foreach (var image in new[] { "slider", "dot", "defaultMarker" })
+                EngineHost.Set(field, image, Child(entry, image).AddComponent<Image>());
+            EngineHost.Set(field, "arrows", Child(entry, "Arrows"));
+            EngineHost.Set(field, "selectionMarker", Child(entry, "Selection"));
+            fields.Add(field);
+        }
+        EngineHost.Set(settingsMenu, "slots", fields);
+
+        var security = new GameObject("Security Menu");
+        security.SetActive(false);
+        var securityMenu = security.AddComponent<SecurityMenu>();
+        EngineHost.Set(securityMenu, "fader", fader);
+        EngineHost.Set(securityMenu, "initialState", initialState);
+        foreach (var answer in new[] { "yes", "no" })
+        {
+            var button = Child(security, answer);
+            EngineHost.Set(securityMenu, answer + "Selection", Child(button, "Selection"));
+            EngineHost.Set(securityMenu, answer + "Switcher", button.AddComponent<WaveSwitcher>());
+            if (answer == "yes")
+                EngineHost.Set(securityMenu, "yesText", button.AddComponent<TextMeshProUGUI>());
+        }
+
+        var menuObject = new GameObject("File Menu");
+        var menu = menuObject.AddComponent<FileSelectionMenu>();
+        var slots = new FileMenuButton[4];
+        var keys = new[] { "Resume", "New", "Settings", "Jump" };
+        for (var i = 0; i < slots.Length; i++)
+        {
+            var slot = Child(menuObject, keys[i], new Vector3(0, -i, 0));
+            slots[i] = slot.AddComponent<FileMenuButton>();
+            slots[i].selection = Child(slot, "Selection").AddComponent<Image>();
+            var label = slot.AddComponent<TranslatedTextPro>();
+            EngineHost.Set(label, "textFile", "Title");
+            EngineHost.Set(label, "textKey", keys[i]);
+            slots[i].text = slot.GetComponent<TextMeshProUGUI>();
+            slots[i].waveSwitcher = slot.AddComponent<WaveSwitcher>();
+        }
+        slots[3].gameObject.SetActive(false); // no level selection (the Jump submenu) in this start
+        EngineHost.Set(menu, "fader", fader);
+        EngineHost.Set(menu, "slots", slots);
+        EngineHost.Set(menu, "settingsMenu", settingsMenu);
+        EngineHost.Set(menu, "securityMenu", securityMenu);
+        EngineHost.Set(menu, "initialState", initialState);
+        EngineHost.Set(menu, "defaultSprite", defaultSprite);
+        EngineHost.Set(menu, "selectedSprite", selectedSprite);
+    }
+
+    #endregion
+
+    #region Scene 2: the world
+
+    private static void BuildWorld()
+    {
+        var input = BuildInput();
+        var fader = BuildFader();
+        BuildHud();
+
+        var ground = new GameObject("Ground");
+        ground.layer = LayerMask.NameToLayer("Ground");
+        ground.transform.position = new Vector3(0, -0.5f, 0);
+        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+        EngineHost.Set(ground.AddComponent<Ground>(), "options", ScriptableObject.CreateInstance<GroundOptions>());
+
+        var start = new GameObject(StartPoint);
+        start.transform.position = new Vector3(0, 0.5f, 0);
+        var startTrigger = start.AddComponent<BoxCollider>();
+        startTrigger.isTrigger = true;
+        var checkPoint = start.AddComponent<CheckPoint>();
+        checkPoint.spawnEvent = Logged($"check point '{StartPoint}' spawns the player");
+
+        var coin = new GameObject("Coin");
+        coin.transform.position = new Vector3(0, 0.5f, 4);
+        var coinTrigger = coin.AddComponent<SphereCollider>();
+        coinTrigger.isTrigger = true;
+        var coinAnimations = new RuntimeAnimatorController();
+        coinAnimations.AddState("CollectCoin");
+        var coinAnimator = coin.AddComponent<Animator>();
+        coinAnimator.runtimeAnimatorController = coinAnimations;
+        coinAnimator.enabled = false;
+        var coinScript = coin.AddComponent<Coin>();
+        EngineHost.Set(coinScript, "animator", coinAnimator);
+        EngineHost.Set(coinScript, "renderer", coin.AddComponent<MeshRenderer>());
+        EngineHost.Set(coinScript, "trigger", coinTrigger);
+        EngineHost.Set(coinScript, "collectCoinEffect", EngineHost.CreatePrefab("Coin Effect"));
+
+        var region = new GameObject("Region");
+        region.transform.position = new Vector3(0, 1, 9);
+        var regionTrigger = region.AddComponent<BoxCollider>();
+        regionTrigger.isTrigger = true;
+        regionTrigger.size = new Vector3(6, 2, 2);
+        var events = region.AddComponent<PlayerTriggerEvents>();
+        EngineHost.Set(events, "enter", Logged("the player enters the region"));
+        EngineHost.Set(events, "leave", Logged("the player leaves the region"));
+
+        var player = BuildPlayer(input);
+
+        var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
+        var camera = cameraObject.AddComponent<Camera>();
+        var cameraController = cameraObject.AddComponent<PlayerCameraController>();
+
+        var info = new GameObject("Player Info").AddComponent<PlayerInfo>();
+        EngineHost.Set(info, "players", new[] { new PlayerInfo.Data { player = player, camera = camera, cameraController = cameraController } });
+        EngineHost.Set(info, "fader", fader);
+    }
+
+    private static DefaultPlayer BuildPlayer(PlayerController input)
+    {
+        var playerObject = new GameObject("Player");
+        playerObject.transform.position = new Vector3(0, 0.5f, -6);
+        var capsule = playerObject.AddComponent<CapsuleCollider>();
+        capsule.height = 1;
+        capsule.radius = 0.3f;
+        var player = playerObject.AddComponent<DefaultPlayer>();
+        player.device = input;
+        player.onLand = Logged("the player lands");
+
+        var material = new Material(Shader.Find("Standard"));
+        var animationInfo = ScriptableObject.CreateInstance<PlayerAnimationInfo>();
+        foreach (var set in new[] { "idle", "specialIdle", "customIdle", "walk", "brake", "fall", "attack", "stun", "stompStart", "stompEnd", "fly", "grind" })
+        {
+            var sprites = ScriptableObject.CreateInstance<FlipSpritesAnimationSet>();
+            foreach (var view in new[] { "front", "sideFront", "side", "sideBack", "back" })
+                EngineHost.Set(sprites, view, material);
+            EngineHost.Set(animationInfo, set + "AnimationSet", sprites);
+        }
+
+        var visualsObject = Child(playerObject, "Visuals");
+        visualsObject.AddComponent<MeshRenderer>().material = material;
+        var visuals = visualsObject.AddComponent<FlipSpritePlayerVisuals>();
+        visuals.animationInfo = animationInfo;
+        player.visuals = visuals;
+
+        var shadow = Child(playerObject, "Shadow");
+        shadow.AddComponent<MeshRenderer>();
+        EngineHost.Set(player, "shadow", shadow.transform);
+        player.jumpLandingSmoke = EngineHost.CreatePrefab("Landing Smoke");
+
+        var trigger = Child(playerObject, "Trigger");
+        trigger.AddComponent<SphereCollider>().isTrigger = true;
+        trigger.AddComponent<PlayerTrigger>();
+        return player;
+    }
+
+    /// <summary>The world's display: coins, endurance and essence, held by the inventory.</summary>
+    private static void BuildHud()
+    {
+        var hud = new GameObject("HUD");
+        hud.AddComponent<Canvas>();
+        var group = hud.AddComponent<CanvasGroup>();
+        var inventory = hud.AddComponent<Inventory>();
+        EngineHost.Set(inventory, "inventoryGroup", group);
+        EngineHost.Set(inventory, "onCoinCollected", Logged("a coin is collected"));
+
+        var endurance = Child(hud, "Endurance");
+        EngineHost.Set(inventory, "enduranceFader", endurance.AddComponent<CanvasGroupFader>());
+        EngineHost.Set(inventory, "enduranceDisplay", Child(endurance, "Display").AddComponent<Image>());
+        EngineHost.Set(inventory, "extraEnduranceDisplay", Child(endurance, "Extra").AddComponent<Image>());
+
+        var coins = Child(hud, "Coins");
+        EngineHost.Set(inventory, "coinFader", coins.AddComponent<CanvasGroupFader>());
+        var coinImage = Child(coins, "Icon").AddComponent<Image>();
+        coinImage.sprite = NewSprite();
+        EngineHost.Set(inventory, "coinImage", coinImage);
+        EngineHost.Set(inventory, "blinkCoinSprite", NewSprite());
+        EngineHost.Set(inventory, "coinCountText", Child(coins, "Count").AddComponent<TextMeshProUGUI>());
+
+        var essence = Child(hud, "Essence");
+        essence.AddComponent<CanvasGroupFader>();
+        var essenceUI = essence.AddComponent<EssenceUI>();
+        EngineHost.Set(essenceUI, "powerBar", Child(essence, "Power").AddComponent<RectMask2D>());
+        EngineHost.Set(essenceUI, "highlight", Child(essence, "Highlight").AddComponent<CanvasGroup>());
+        EngineHost.Set(inventory, "essenceUI", essenceUI);
+        EngineHost.Set(inventory, "shortcuts", Child(hud, "Shortcuts"));
+    }
+
+    #endregion
+}
