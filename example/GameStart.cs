@@ -9,13 +9,24 @@ using UnityEngine.UI;
 /// <summary>
 /// The host's part of starting the game, as Unity does it from the build settings: build scene 1, the title, and build
 /// scene 2, the world, built from the game's own classes with the fields the scenes set. Then a player's input: it
-/// chooses New game on the title and walks in the world. Everything else is the game's doing.
+/// chooses New game on the title, walks in the world and answers the NPC's dialog. Everything else is the game's doing.
 /// </summary>
 public static class GameStart
 {
     public const string TitleScene = "Title", WorldScene = "World", StartPoint = "Start";
 
     private static TextWriter log = TextWriter.Null;
+    private static DialogBox dialogBox;
+    private static readonly Color AnswerSelected = Color.yellow;
+
+    /// <summary>The dialog box's objects the player reads: speaker, text, continue button and answers.</summary>
+    private sealed class DialogBox
+    {
+        public TextMeshProUGUI name, text;
+        public CanvasGroup button;
+        public AnswerSelectionMenu answers;
+        public Image[] answerFields;
+    }
 
     public static void Register()
     {
@@ -62,11 +73,56 @@ public static class GameStart
         output.WriteLine($"persistentDataPath: {Application.persistentDataPath}");
         output.WriteLine($"savegame location: {Savegame.self.location.scene}/{Savegame.self.location.point}, demo: {Settings.gameType}");
         output.WriteLine($"player at {player.transform.position} (check point '{StartPoint}' at {GameObject.Find(StartPoint).transform.position}), coins {Inventory.coinCount}");
-        output.WriteLine("walking forward ...");
-        Walk(new Vector2(0, 1), 120);
+        WalkAndTalk();
         output.WriteLine($"player at {player.transform.position}, grounded {player.isGrounded}, coins {Inventory.coinCount}");
         output.WriteLine($"script exceptions: {EngineHost.Exceptions.Count}");
     }
+
+    /// <summary>Walks forward to the NPC, plays the dialog it starts, then walks on over the coin into the region.</summary>
+    public static void WalkAndTalk()
+    {
+        log.WriteLine("walking forward ...");
+        Send("Movement", new Vector2(0, 1));
+        for (var frame = 0; frame < 120 && !PlayerInfo.blocked; frame++)
+            EngineHost.Step();
+        Send("Movement", Vector2.zero);
+        log.WriteLine($"[frame {Time.frameCount}] player at {PlayerInfo.GetMainPlayer().transform.position}, blocked {PlayerInfo.blocked}");
+        Talk();
+        log.WriteLine("walking on ...");
+        Walk(new Vector2(0, 1), 100);
+    }
+
+    /// <summary>
+    /// Reads the dialog as a player does: when the box shows its continue button, the line is complete and Submit goes on;
+    /// when it offers answers, Down, Up and Submit choose one. Runs until the dialog releases the player.
+    /// </summary>
+    private static void Talk()
+    {
+        for (var frame = 0; frame < 1200 && PlayerInfo.blocked; frame++)
+        {
+            if (dialogBox.answers.gameObject.activeSelf)
+            {
+                var offered = System.Array.FindAll(dialogBox.answerFields, field => field.gameObject.activeSelf);
+                log.WriteLine($"[frame {Time.frameCount}] answers: {string.Join(" | ", System.Array.ConvertAll(offered, field => field.GetComponentInChildren<TextMeshProUGUI>().text))}");
+                foreach (var action in new[] { "Down", "Up", "Submit" })
+                {
+                    Press(action);
+                    if (dialogBox.answers.gameObject.activeSelf)
+                        log.WriteLine($"[frame {Time.frameCount}] answer '{SelectedAnswer()}' selected");
+                }
+            }
+            else if (dialogBox.button.alpha > 0)
+            {
+                log.WriteLine($"[frame {Time.frameCount}] {dialogBox.name.text}: {dialogBox.text.text.Split("<color=#0000>")[0].TrimEnd().Replace("\n", " / ")}");
+                Press("Submit");
+            }
+            else
+                EngineHost.Step();
+        }
+    }
+
+    private static string SelectedAnswer() =>
+        System.Array.Find(dialogBox.answerFields, field => field.color == AnswerSelected).GetComponentInChildren<TextMeshProUGUI>().text;
 
     private static void LogSelection()
     {
@@ -218,6 +274,7 @@ public static class GameStart
         var input = BuildInput();
         var fader = BuildFader();
         BuildHud();
+        BuildDialogBox();
 
         var ground = new GameObject("Ground");
         ground.layer = LayerMask.NameToLayer("Ground");
@@ -247,6 +304,8 @@ public static class GameStart
         EngineHost.Set(coinScript, "trigger", coinTrigger);
         EngineHost.Set(coinScript, "collectCoinEffect", EngineHost.CreatePrefab("Coin Effect"));
 
+        BuildNpc();
+
         var region = new GameObject("Region");
         region.transform.position = new Vector3(0, 1, 9);
         var regionTrigger = region.AddComponent<BoxCollider>();
@@ -265,6 +324,41 @@ public static class GameStart
         var info = new GameObject("Player Info").AddComponent<PlayerInfo>();
         EngineHost.Set(info, "players", new[] { new PlayerInfo.Data { player = player, camera = camera, cameraController = cameraController } });
         EngineHost.Set(info, "fader", fader);
+    }
+
+    /// <summary>Oddo on the walk's path: his dialog starts when the player walks into him (the quest dialog, with a choice and an event).</summary>
+    private static void BuildNpc()
+    {
+        var npc = new GameObject("Oddo");
+        npc.transform.position = new Vector3(0, 0.5f, 2);
+        var trigger = npc.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.size = new Vector3(2, 2, 1);
+        var answers = new[] { new UltEvent(), new UltEvent() };
+        for (var i = 0; i < answers.Length; i++)
+        {
+            var answer = i + 1;
+            answers[i].DynamicCalls += () => log.WriteLine($"[frame {Time.frameCount}] answer {answer} taken: '{SelectedAnswer()}'");
+        }
+        var dialog = new ParsingDialogData
+        {
+            path = "Village/OddoQuest",
+            data = new DialogData
+            {
+                namedEvents = new[] { new NamedEvent { name = "Quest", dialogEvent = Logged("the dialog's event 'Quest' runs") } },
+                characterRenderers = new CharacterRenderer[0],
+                cameras = new Transform[0],
+                events = new UltEvent[0],
+                startEvent = Logged("Oddo's dialog starts"),
+                finishEvent = Logged("Oddo's dialog ends"),
+                choiceEvents = new[] { new ChoiceEvents { events = answers } },
+                nameMappings = new NameMapping[0],
+                music = new DialogMusic(),
+                hidePlayer = ActionTiming.Off // hiding the player also hides the compass, which this world has not
+            }
+        };
+        EngineHost.Set(npc.AddComponent<MultiDialog>(), "dialogs", new[] { dialog });
+        npc.AddComponent<DialogTrigger>().autoPlay = true;
     }
 
     private static DefaultPlayer BuildPlayer(PlayerController input)
@@ -335,6 +429,50 @@ public static class GameStart
         EngineHost.Set(essenceUI, "highlight", Child(essence, "Highlight").AddComponent<CanvasGroup>());
         EngineHost.Set(inventory, "essenceUI", essenceUI);
         EngineHost.Set(inventory, "shortcuts", Child(hud, "Shortcuts"));
+    }
+
+    /// <summary>The dialog box: speaker, text, continue button and the answer selection, shown by the dialog manager.</summary>
+    private static void BuildDialogBox()
+    {
+        // The project's GlobalSettings asset holds the audio snapshot a dialog returns to when it ends.
+        PlayerInfo.settings.audio.defaultSnapshot = new UnityEngine.Audio.AudioMixerSnapshot();
+        var box = new GameObject("Dialog Box");
+        box.AddComponent<Canvas>();
+        box.AddComponent<CanvasGroup>();
+        var fader = box.AddComponent<CanvasGroupFader>();
+        fader.duration = 0.25f;
+        dialogBox = new DialogBox
+        {
+            name = Child(Child(box, "Name Box"), "Name").AddComponent<TextMeshProUGUI>(),
+            text = Child(box, "Text").AddComponent<TextMeshProUGUI>(),
+            button = Child(box, "Button").AddComponent<CanvasGroup>(),
+            answerFields = new Image[2]
+        };
+        dialogBox.button.alpha = 0; // the continue button shows once a line is complete
+        var answerObject = Child(box, "Answers");
+        answerObject.SetActive(false);
+        dialogBox.answers = answerObject.AddComponent<AnswerSelectionMenu>();
+        for (var i = 0; i < dialogBox.answerFields.Length; i++)
+        {
+            // The answer fields stand outside the (inactive) menu object, where Activate finds their texts.
+            dialogBox.answerFields[i] = Child(box, "Answer " + i).AddComponent<Image>();
+            Child(dialogBox.answerFields[i].gameObject, "Answer Text").AddComponent<TextMeshProUGUI>();
+        }
+        EngineHost.Set(dialogBox.answers, "buttonFields", dialogBox.answerFields);
+        EngineHost.Set(dialogBox.answers, "defaultColor", Color.white);
+        EngineHost.Set(dialogBox.answers, "selectedColor", AnswerSelected);
+
+        var manager = box.AddComponent<DialogManager>();
+        EngineHost.Set(manager, "nameText", dialogBox.name);
+        EngineHost.Set(manager, "text", dialogBox.text);
+        EngineHost.Set(manager, "button", dialogBox.button);
+        EngineHost.Set(manager, "fader", fader);
+        EngineHost.Set(manager, "answerSelectionMenu", dialogBox.answers);
+        EngineHost.Set(manager, "letterTime", 0.01f);
+        EngineHost.Set(manager, "musicSource", box.AddComponent<AudioSource>());
+        EngineHost.Set(manager, "buttonSource", box.AddComponent<AudioSource>());
+        manager.speakSource = box.AddComponent<AudioSource>();
+        manager.voicedCharacters = new DialogVoiceSet[0];
     }
 
     #endregion

@@ -120,7 +120,7 @@ public class PlayerInfoTests
     private static void NewGame(string scene = "", string point = "Start")
     {
         EngineHost.Reset();
-        Savegame.self = new Savegame("", new SaveLocation { scene = scene, point = point });
+        Savegame.self = new Savegame("", new SaveLocation { scene = scene, point = point }) { pixelmodeActive = false };
         Settings.self = new Settings();
     }
 
