@@ -1,6 +1,8 @@
 using System.Reflection;
 using UltEvents;
 using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -38,26 +40,83 @@ public class MinigameTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    static FloatingPlayer Hero(string name, Vector3 position, Transform parent = null)
+    static FloatingPlayer Hero(string name, Vector3 position)
     {
         var go = new GameObject(name);
-        go.transform.SetParent(parent);
         go.transform.position = position;
         go.AddComponent<BoxCollider>();
         go.AddComponent<Rigidbody>().isKinematic = true;
-        var hero = go.AddComponent<FloatingPlayer>();
-        // DefaultPlayer's attack (OnAttackStart) shoots a held ball
-        hero.SwitchAttackAction(() => { var shooter = hero.GetComponent<BallShooter>(); if (shooter) shooter.ShootBall(); });
-        return hero;
+        return go.AddComponent<FloatingPlayer>();
     }
 
-    static void World(Player main)
+    // A DefaultPlayer as the world's prefab makes it: body, capsule, visuals, shadow, and the punch that its attack starts.
+    static DefaultPlayer Athlete(string name, Vector3 position)
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<Rigidbody>();
+        var capsule = go.AddComponent<CapsuleCollider>();
+        capsule.height = 0.8f;
+        capsule.radius = 0.3f;
+        go.AddComponent<DynamicBody>();
+        var sprite = new Material(Shader.Find("Riverside/Sprite"));
+        var visuals = new GameObject("Visuals");
+        visuals.transform.SetParent(go.transform, false);
+        visuals.AddComponent<MeshRenderer>().material = sprite;
+        var shadow = new GameObject("Shadow");
+        shadow.transform.SetParent(go.transform, false);
+        shadow.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        var punch = new GameObject("Punch");
+        punch.transform.SetParent(go.transform, false);
+        punch.AddComponent<SphereCollider>().isTrigger = true;
+        var player = go.AddComponent<DefaultPlayer>();
+        EngineHost.Set(player, "shadow", shadow.transform);
+        EngineHost.Set(player, "punchAttacker", punch.AddComponent<Attacker>());
+        EngineHost.Set(player, "spinAttacker", new GameObject("Spin").AddComponent<Attacker>());
+        EngineHost.Set(player, "attackRangeVisual", new GameObject("Spin Range"));
+        EngineHost.Set(player, "stunStars", new GameObject("Stars"));
+        player.jumpLandingSmoke = EngineHost.CreatePrefab("Smoke");
+        var looks = visuals.AddComponent<FlipSpritePlayerVisuals>();
+        looks.animationInfo = ScriptableObject.CreateInstance<PlayerAnimationInfo>();
+        var set = ScriptableObject.CreateInstance<FlipSpritesAnimationSet>();
+        foreach (var side in new[] { "front", "sideFront", "side", "sideBack", "back" }) EngineHost.Set(set, side, sprite);
+        foreach (var f in typeof(PlayerAnimationInfo).GetFields())
+            if (f.FieldType == typeof(FlipSpritesAnimationSet)) f.SetValue(looks.animationInfo, set);
+            else if (f.FieldType == typeof(AnimationSettings)) f.SetValue(looks.animationInfo, new AnimationSettings());
+        player.visuals = looks;
+        return player;
+    }
+
+    static void Floor()
+    {
+        PlayerInfo.settings.defaultGround = ScriptableObject.CreateInstance<GroundOptions>();
+        var floor = new GameObject("Floor");
+        floor.AddComponent<BoxCollider>();
+        floor.transform.localScale = new Vector3(100, 1, 100);
+        floor.transform.position = new Vector3(0, -0.5f, 0);
+    }
+
+    // The inventory's display, which a DefaultPlayer refreshes
+    static void Hud()
+    {
+        var hud = new GameObject("Inventory").AddComponent<Inventory>();
+        foreach (var image in new[] { "enduranceDisplay", "extraEnduranceDisplay", "coinImage" })
+            EngineHost.Set(hud, image, new GameObject(image).AddComponent<Image>());
+        foreach (var fader in new[] { "enduranceFader", "coinFader" })
+            EngineHost.Set(hud, fader, new GameObject(fader).AddComponent<CanvasGroupFader>());
+        EngineHost.Set(hud, "coinCountText", new GameObject("Coins").AddComponent<TMPro.TextMeshProUGUI>());
+        EngineHost.Set(hud, "essenceUI", new GameObject("Essence").AddComponent<EssenceUI>());
+        EngineHost.Set(hud, "shortcuts", new GameObject("Shortcuts"));
+        EngineHost.Set(hud, "inventoryGroup", hud.gameObject.AddComponent<CanvasGroup>());
+    }
+
+    static void World(Player main, PseudoParent actionButton = null)
     {
         var cam = new GameObject("Camera");
         var controller = cam.AddComponent<PlayerCameraController>();
         controller.enabled = false;
         EngineHost.Set(new GameObject("PlayerInfo").AddComponent<PlayerInfo>(), "players",
-            new[] { new PlayerInfo.Data { player = main, camera = cam.AddComponent<Camera>(), cameraController = controller } });
+            new[] { new PlayerInfo.Data { player = main, camera = cam.AddComponent<Camera>(), cameraController = controller, actionButton = actionButton } });
     }
 
     static GameObject Ball(string name, BallInfo.BallKind kind, PowerBar bar)
@@ -80,7 +139,7 @@ public class MinigameTests
         go.AddComponent<Animator>();
         var parts = new Transform[3];
         for (int i = 0; i < 3; i++) { parts[i] = new GameObject("Part" + i).transform; parts[i].SetParent(go.transform, false); }
-        parts[2].gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null);
+        parts[2].gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
         if (player) { player.transform.SetParent(go.transform); new GameObject("Hand").AddComponent<SphereCollider>().transform.SetParent(player.transform); }
         var competitor = go.AddComponent<BasketballCompetitor>();
         EngineHost.Set(competitor, "_score", score);
@@ -97,23 +156,28 @@ public class MinigameTests
     {
         EngineHost.Reset();
         Random.InitState(3);
-        FloatingPlayer hero = null, rival = null;
+        Savegame.self = new Savegame("Test", new SaveLocation()) { pixelmodeActive = false };
+        DefaultPlayer hero = null, rival = null;
         BasketballCompetitor mine = null, theirs = null;
         BasketballGame game = null;
         ScoreInvestigatorBattleRoyale investigator = null;
         var hearts = new System.Collections.Generic.List<GameObject>();
         EngineHost.Build(() =>
         {
-            hero = Hero("Hero", new Vector3(20, 0, 0));
+            Floor();
+            hero = Athlete("Hero", new Vector3(20, 0.4f, 0));
             World(hero);
+            Hud();
             var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
             EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
             var root = new GameObject("Game");
             var loot = root.AddComponent<BasketballLootSpawner>();
             EngineHost.Set(loot, "box", EngineHost.CreatePrefab("Box"));
             EngineHost.Set(loot, "specialBalls", new[] { Ball("Heart", BallInfo.BallKind.Heart, bar) });
-            foreach (var time in new[] { "lootTime", "lootTimeAdditional", "specialBallTime", "specialBallTimeAdditional" })
-                EngineHost.Set(loot, time, time.EndsWith("Additional") ? 0f : 2f);
+            foreach (var time in new[] { "lootTimeAdditional", "specialBallTimeAdditional" })
+                EngineHost.Set(loot, time, 0f);
+            EngineHost.Set(loot, "lootTime", 2f);
+            EngineHost.Set(loot, "specialBallTime", 100f);   // no heart ball in this round
             investigator = root.AddComponent<ScoreInvestigatorBattleRoyale>();
             game = root.AddComponent<BasketballGame>();
             investigator.game = game;
@@ -132,21 +196,20 @@ public class MinigameTests
             EngineHost.Set(game, "scoreInvestigator", investigator);
             mine = Competitor(root.transform, new Vector3(0, 0, 30), 2, null);
             EngineHost.Set(investigator, "mainCompetitor", mine);
-            rival = Hero("Rival", new Vector3(-20, 0, 0));
+            rival = Athlete("Rival", new Vector3(-3, 0.4f, 0));
             var input = rival.gameObject.AddComponent<BasketballInput>();
             EngineHost.Set(input, "hitRatio", 1f);
             EngineHost.Set(input, "directRatio", 1f);
             theirs = Competitor(root.transform, new Vector3(0, 0, -30), 1, rival);
         });
         var won = TestScene.CountCalls(investigator.gameObject, TestScene.Field<UltEvent>(investigator, "winEvent"));
-        PlayerInfo.blocked = true;
+        PlayerInfo.GetPlayer().camera = null;         // the sprites face no camera: FlipSprites shows their front
         hero.target = theirs;
         rival.target = mine;
 
-        // the field gets a ball for each living player; each player takes one
+        // the field gets a ball for each living player; the opponent walks to the nearest, the hero takes the other
         EngineHost.Step(130);
         Assert.Equal(2, game.balls.Count);
-        rival.transform.position = game.balls[0].transform.position;
         hero.transform.position = game.balls[1].transform.position;
         EngineHost.Step(2);
         var heroShooter = hero.GetComponent<BallShooter>();
@@ -154,9 +217,9 @@ public class MinigameTests
         Assert.Equal(hero.transform, heroBall.transform.parent);
 
         // the opponent shoots when its bar shows the state it wants: a direct hit costs the main competitor a point
-        PlayerInfo.blocked = false;
+        for (int i = 0; i < 600 && !rival.GetComponent<BallShooter>(); i++) EngineHost.Step(1);
+        Assert.NotNull(rival.GetComponent<BallShooter>());
         for (int i = 0; i < 300 && rival.GetComponent<BallShooter>(); i++) EngineHost.Step(1);
-        PlayerInfo.blocked = true;
         EngineHost.Step(120);
         Assert.Equal(1u, mine.score);
         Assert.Single(hearts);
@@ -173,6 +236,43 @@ public class MinigameTests
         Assert.NotEqual(0, won.calls);
         Assert.False(rival);
         Assert.NotNull(GameObject.Find("Box(Clone)"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void BallHolderThatIsHitDropsTheBallForOthersAndWithoutBallIsStunned()
+    {
+        EngineHost.Reset();
+        FloatingPlayer holder = null, thief = null;
+        EnemyInterrupter interrupter = null;
+        GameObject ball = null;
+        EngineHost.Build(() =>
+        {
+            holder = Hero("Holder", new Vector3(5, 0, 0));
+            thief = Hero("Thief", new Vector3(-5, 0, 0));
+            World(holder);
+            interrupter = holder.gameObject.AddComponent<EnemyInterrupter>();
+            EngineHost.Set(interrupter, "spriteHit", new GameObject("Hit"));
+            EngineHost.Set(interrupter, "spriteSteal", new GameObject("Steal"));
+            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
+            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            ball = Object.Instantiate(Ball("Ball", BallInfo.BallKind.Default, bar), new Vector3(5, 0, 0), Quaternion.identity);
+        });
+
+        EngineHost.Step(2);
+        Assert.NotNull(holder.GetComponent<BallShooter>());
+        interrupter.OnAttacked();
+        EngineHost.Step(2);
+        Assert.Null(holder.GetComponent<BallShooter>());
+        Assert.Null(ball.transform.parent);
+        Assert.False(holder.isStunned);
+        thief.transform.position = ball.transform.position;
+        EngineHost.Step(2);
+        Assert.NotNull(thief.GetComponent<BallShooter>());
+        Assert.Equal(thief.transform, ball.transform.parent);
+
+        interrupter.OnAttacked();
+        Assert.True(holder.isStunned);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -251,7 +351,7 @@ public class MinigameTests
             EngineHost.Set(speed, "checkTransform", cart.transform);
             EngineHost.Set(speed, "boostParticles", boost = cart.gameObject.AddComponent<ParticleSystem>());
             var look = ScriptableObject.CreateInstance<FlipSpritesAnimationSet>();
-            foreach (var side in new[] { "front", "sideFront", "side", "sideBack", "back" }) EngineHost.Set(look, side, new Material((Shader)null));
+            foreach (var side in new[] { "front", "sideFront", "side", "sideBack", "back" }) EngineHost.Set(look, side, new Material(Shader.Find("Standard")));
             var rider = cart.gameObject.AddComponent<EnemyRaceInput>();
             foreach (var field in new[] { "walkingAnimations", "standingAnimations" }) EngineHost.Set(rider, field, look);
             EngineHost.Set(rider, "enemy", sprites);
@@ -435,6 +535,66 @@ public class MinigameTests
     }
 
     [Fact]
+    public void ScoreCheckerNamesTheBestScoreboardInItsDialog()
+    {
+        EngineHost.Reset();
+        var essences = new Essence[3];
+        for (int i = 0; i < 3; i++) essences[i] = EngineHost.CreatePrefab("Digit" + i).AddComponent<Essence>();
+        var boards = new EssenceScoreboard[2];
+        ScoreChecker checker = null;
+        var dialog = new DialogData { startEvent = new UltEvent(), finishEvent = new UltEvent(), music = new DialogMusic() };
+        var onStart = new[] { new UltEvent(), new UltEvent() };
+        EngineHost.Build(() =>
+        {
+            World(Hero("Hero", Vector3.zero));
+            EngineHost.Set(new GameObject("Dialog Box").AddComponent<DialogManager>(), "musicSource", new GameObject("Music").AddComponent<AudioSource>());
+            for (int b = 0; b < 2; b++)
+            {
+                var digit = new GameObject("Digit");
+                digit.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                var essence = digit.AddComponent<EssenceObject>();
+                essence.changes = new GameObject("Changes");
+                foreach (var kind in essences)
+                {
+                    var change = essence.changes.AddComponent<EssenceChange>();
+                    change.kind = kind;
+                    change.materials = new[] { new Material(Shader.Find("Standard")) };
+                }
+                EngineHost.Set(essence, "defaultEssence", essences[0]);
+                boards[b] = new GameObject("Board" + b).AddComponent<EssenceScoreboard>();
+                EngineHost.Set(boards[b], "essences", essences);
+                EngineHost.Set(boards[b], "digits", new[] { essence });
+            }
+            checker = new GameObject("Score Checker").AddComponent<ScoreChecker>();
+            var winnerDialog = checker.gameObject.AddComponent<MultiDialog>();
+            EngineHost.Set(winnerDialog, "dialogs", new[] { new ParsingDialogData { data = dialog } });
+            EngineHost.Set(checker, "dialog", winnerDialog);
+            var field = typeof(ScoreChecker).GetField("scores", BindingFlags.Instance | BindingFlags.NonPublic);
+            var scores = System.Array.CreateInstance(field.FieldType.GetElementType(), 2);
+            for (int b = 0; b < 2; b++)
+            {
+                object info = System.Activator.CreateInstance(scores.GetType().GetElementType());
+                foreach (var f in info.GetType().GetFields())
+                    f.SetValue(info, f.Name == "score" ? boards[b] : f.Name == "name" ? "Player" + b : f.Name == "onStart" ? onStart[b] : new UltEvent());
+                scores.SetValue(info, b);
+            }
+            field.SetValue(checker, scores);
+        });
+        EngineHost.Step(2);
+        var started = new int[2];
+        for (int b = 0; b < 2; b++) { int index = b; onStart[b].DynamicCalls += () => started[index]++; }
+        var dialogs = TestScene.CountCalls(checker.gameObject, dialog.startEvent);
+
+        boards[0].number = 1;
+        boards[1].number = 2;
+        Assert.Equal(2u, boards[1].number);
+        checker.CheckScore();
+        Assert.Equal(new[] { 0, 1 }, started);
+        Assert.Equal(1, dialogs.calls);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void BarrelJumperLandsOnTheBarrelItAimsAtAndDiesOnAnObstacle()
     {
         EngineHost.Reset();
@@ -450,7 +610,7 @@ public class MinigameTests
             {
                 var go = new GameObject("Barrel" + i);
                 go.transform.position = new Vector3(i * i * 2, 0, 0);
-                go.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+                go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
                 barrels[i] = go.AddComponent<Barrel>();
                 EngineHost.Set(barrels[i], "par", go.AddComponent<ParticleSystem>());
             }
@@ -478,6 +638,34 @@ public class MinigameTests
         Assert.Equal(1, landed.calls);
         Assert.Equal(barrels[1].transform.position + Vector3.up * 0.7f, jumper.transform.position);
 
+        // an enemy following its waypoints into the barrel field's trigger shows up at the jumper, with its spawn effect first
+        var enemy = EngineHost.CreatePrefab("Enemy Sprite");
+        for (int i = 0; i < 4; i++) new GameObject("Part" + i).transform.SetParent(enemy.transform);
+        new GameObject("Bone").transform.SetParent(enemy.transform.GetChild(2));
+        var skin = new GameObject("Skin").AddComponent<SkinnedMeshRenderer>();
+        skin.enabled = false;
+        skin.transform.SetParent(enemy.transform.GetChild(2));
+        enemy.transform.GetChild(3).gameObject.AddComponent<Animation>().enabled = false;
+        enemy.transform.GetChild(3).gameObject.SetActive(false);
+        EngineHost.Build(() =>
+        {
+            var gate = new GameObject("Enemy Gate");
+            gate.transform.position = new Vector3(0, 0, 10);
+            gate.AddComponent<BoxCollider>().isTrigger = true;
+            EngineHost.Set(gate.AddComponent<AddEnemyToBarrel>(), "enemySprite", enemy);
+            var follower = new GameObject("Recorder");
+            follower.AddComponent<BoxCollider>();
+            follower.AddComponent<Rigidbody>().isKinematic = true;
+            var waypoints = follower.AddComponent<SimpleFollowWaypoints>();
+            waypoints.waypoints = new[] { gate.transform };
+            waypoints.speed = 10;
+        });
+        EngineHost.Step(130);
+        var clone = jumper.transform.GetChild(jumper.transform.childCount - 1);
+        Assert.Equal("Enemy Sprite(Clone)", clone.name);
+        Assert.True(clone.GetChild(2).GetChild(1).GetComponent<SkinnedMeshRenderer>().enabled);
+        Assert.False(clone.GetChild(3).gameObject.activeSelf);
+
         // an obstacle kills it: the game reloads from the savegame
         var obstacle = new GameObject("Obstacle");
         obstacle.AddComponent<BoxCollider>().isTrigger = true;
@@ -487,6 +675,327 @@ public class MinigameTests
         Assert.Equal(1, died.calls);
         Assert.Empty(EngineHost.Exceptions);
         Assert.Equal(1, reloads);
+    }
+
+    [Fact]
+    public void MoleBellCallsItsMoleAndEachMoleHandsOnToTheNext()
+    {
+        EngineHost.Reset();
+        FloatingPlayer hero = null;
+        MoleBell bell = null;
+        var moles = new MoleCaller[2];
+        Mole levelMole = null;
+        Transform hole = null;
+        EngineHost.Build(() =>
+        {
+            hero = Hero("Hero", new Vector3(-3, 0, 0));
+            World(hero, new GameObject("Action Button").AddComponent<PseudoParent>());
+            for (int i = 1; i >= 0; i--)
+            {
+                var go = new GameObject("Mole" + i);
+                var renderer = go.AddComponent<MeshRenderer>();
+                renderer.enabled = false;
+                moles[i] = go.AddComponent<MoleCaller>();
+                EngineHost.Set(moles[i], "renderer", renderer);
+                EngineHost.Set(moles[i], "flipSprites", go.AddComponent<FlipSprites>());
+                EngineHost.Set(moles[i], "animator", go.AddComponent<Animator>());
+                EngineHost.Set(moles[i], "waveSwitcher", go.AddComponent<WaveSwitcher>());
+                EngineHost.Set(moles[i], "appearParticles", go.AddComponent<ParticlePauser>());
+                EngineHost.Set(moles[i], "appearSprite", new Material(Shader.Find("Standard")));
+                EngineHost.Set(moles[i], "nextMole", i == 0 ? moles[1] : null);
+            }
+            var body = new GameObject("Bell").AddComponent<Rigidbody>();
+            body.useGravity = false;
+            bell = body.gameObject.AddComponent<MoleBell>();
+            EngineHost.Set(bell, "rigidbody", body);
+            EngineHost.Set(bell, "referenceTransform", body.transform);
+            EngineHost.Set(bell, "force", 2f);
+            EngineHost.Set(bell, "mole", moles[0]);
+
+            var sprite = new GameObject("Sprite");
+            levelMole = new GameObject("Level Mole").AddComponent<Mole>();
+            sprite.transform.SetParent(levelMole.transform);
+            EngineHost.Set(levelMole, "sprite", sprite);
+            hole = new GameObject("Hole").transform;
+            hole.position = new Vector3(5, 0, 0);
+        });
+        var bellBody = bell.GetComponent<Rigidbody>();
+        var appeared = new[] { 0, 0 };
+        for (int i = 0; i < 2; i++) { int index = i; TestScene.Field<UltEvent>(moles[i], "appearEvent").DynamicCalls += () => appeared[index]++; }
+
+        // the bell swings away from the player who hits it, and calls its mole, which comes up after its delay
+        bell.KnockBack();
+        Assert.Equal(new Vector3(2, 0, 0), bellBody.velocity);
+        bell.ResetBell();
+        Assert.Equal(Vector3.zero, bellBody.velocity);
+        bell.CallMole();
+        EngineHost.Step(30);
+        Assert.Equal(0, appeared[0]);
+        EngineHost.Step(40);
+        Assert.Equal(1, appeared[0]);
+        Assert.True(moles[0].GetComponent<Renderer>().enabled);
+
+        // going down again, the mole hides the action button and hands on to the next mole
+        moles[0].Disappear();
+        moles[0].FinishDisappear();
+        Assert.False(PlayerInfo.GetPlayer().actionButton.gameObject.activeSelf);
+        Assert.False(moles[0].GetComponent<Renderer>().enabled);
+        EngineHost.Step(80);
+        Assert.Equal(1, appeared[1]);
+
+        // a level mole sinks, moves to its new hole under ground, and comes up there
+        levelMole.Disappear(hole);
+        levelMole.Appear();
+        EngineHost.Step(30);
+        Assert.Equal(Vector3.zero, levelMole.transform.position);
+        EngineHost.Step(120);
+        Assert.Equal(hole.position, levelMole.transform.position);
+        Assert.Equal(Vector3.zero, levelMole.transform.GetChild(0).localPosition);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void FountainQuicksandFlowsOnlyOnceItsBoxIsGone()
+    {
+        EngineHost.Reset();
+        StartWithAnimation sand = null;
+        GameObject box = null;
+        EngineHost.Build(() =>
+        {
+            var clips = new RuntimeAnimatorController();
+            clips.AddState("Idle");
+            clips.AddState("Flow");
+            var go = new GameObject("Fountain");
+            go.AddComponent<Animator>().runtimeAnimatorController = clips;
+            sand = go.AddComponent<StartWithAnimation>();
+            EngineHost.Set(sand, "stateName", "Flow");
+            var mover = go.AddComponent<FontaineMover>();
+            box = new GameObject("Box");
+            EngineHost.Set(mover, "boxRenderer", box.AddComponent<MeshRenderer>());
+            EngineHost.Set(mover, "sandschaum", new[] { new GameObject("Foam0").transform, new GameObject("Foam1").transform });
+            EngineHost.Set(mover, "scale", new[] { Vector3.one, Vector3.one * 2 });
+        });
+
+        EngineHost.Step(2);
+        Assert.True(sand.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Flow"));
+        Assert.Equal(0f, sand.speed);
+        Object.Destroy(box);
+        EngineHost.Step(2);
+        Assert.Equal(0.5f, sand.speed);
+        Assert.Equal(Vector3.one * 2, GameObject.Find("Foam0").transform.localScale);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void StadtRallyCountsItsBasketsShowsTheWayAndRestartsWhenTheTimeRunsOut()
+    {
+        EngineHost.Reset();
+        Savegame.self = new Savegame("Test", new SaveLocation()) { pixelmodeActive = false };
+        // a basket stand: the stand's fifth child is the basket that judges the ball, its last child the goal ring
+        var target = EngineHost.CreatePrefab("Target");
+        var stand = new GameObject("Stand").transform;
+        stand.SetParent(target.transform);
+        for (int i = 0; i < 6; i++) new GameObject("Part" + i).transform.SetParent(stand);
+        var basket = stand.GetChild(4).gameObject;
+        basket.transform.localPosition = new Vector3(0, 3, 0);
+        basket.AddComponent<BoxCollider>().isTrigger = true;
+        var judge = basket.AddComponent<BasketInvestigatorStadtRally>();
+        EngineHost.Set(judge, "thisAnimatorStaender", basket.AddComponent<Animator>());
+        var sprites = new GameObject("Score Sprites");
+        sprites.transform.SetParent(target.transform);
+        new GameObject("Hit").transform.SetParent(sprites.transform);
+        new GameObject("Miss").transform.SetParent(sprites.transform);
+        EngineHost.Set(judge, "scoreSprites", sprites);
+        stand.GetChild(5).gameObject.AddComponent<SphereCollider>().transform.localPosition = new Vector3(0, 1, 0);
+
+        int builds = 0;
+        StadtRallyController rally = null;
+        DefaultPlayer hero = null;
+        Transform arrow = null;
+        EngineHost.RegisterScene("Rally", 3, () =>
+        {
+            builds++;
+            Floor();
+            hero = Athlete("Hero", new Vector3(0, 0.4f, -10));
+            World(hero);
+            Hud();
+            EngineHost.Set(new GameObject("Cheats").AddComponent<CheaterScript>(), "strength", 40f);
+            rally = new GameObject("StadtRallyController").AddComponent<StadtRallyController>();
+            rally.targets = new[] { target, target };
+            EngineHost.Set(rally, "plusTimePerHit", 5f);
+            foreach (var text in new[] { "timeCounterText", "plusTimeText", "howManyBasketsText" })
+                EngineHost.Set(rally, text, new GameObject(text).AddComponent<TMPro.TextMeshProUGUI>());
+            EngineHost.Set(rally, "arrowMesh", new GameObject("Arrow Mesh"));
+            var way = new GameObject("Arrow").AddComponent<FollowPlayerAndShowWay>();
+            arrow = way.transform;
+            EngineHost.Set(way, "stadtRallyController", rally);
+        });
+        SceneManager.LoadScene("Rally");
+        EngineHost.Step(3);
+
+        // the arrow floats before the camera and points along the ground to the goal ring of the current stand
+        var ring = rally.actualTarget.transform.GetChild(0).GetChild(5).position;
+        Assert.True(Vector3.Angle(arrow.forward, Vector3.ProjectOnPlane(ring - arrow.position, Vector3.up)) < 1f);
+
+        // holding the cheat key lifts the player
+        float ground = hero.transform.position.y;
+        Input.SetKey(KeyCode.LeftShift, true);
+        EngineHost.Step(20);
+        Input.SetKey(KeyCode.LeftShift, false);
+        Assert.True(hero.transform.position.y > ground + 0.5f);
+
+        // the player takes the ball (its power bar follows it) and shoots it; a green ball in the basket scores it:
+        // the stand sinks away, the count and the time go up, the next stand comes
+        var ball = new GameObject("Ball");
+        ball.AddComponent<SphereCollider>().isTrigger = true;
+        ball.AddComponent<BoxCollider>().isTrigger = true;    // what the basket feels, when the pick-up sphere is off
+        ball.AddComponent<Rigidbody>().isKinematic = true;
+        ball.AddComponent<TrailRenderer>();
+        ball.AddComponent<Animator>();
+        ball.AddComponent<MeshRenderer>();
+        var shooter = ball.AddComponent<ParabolaShooter>();
+        var bar = EngineHost.CreatePrefab("Power Bar");
+        bar.AddComponent<PseudoParent>();
+        EngineHost.Set(shooter, "powerBar", bar);
+        var first = rally.actualTarget;
+        EngineHost.Set(shooter, "target", first.transform.GetChild(0).GetChild(4));
+        EngineHost.Set(shooter, "velocity", 10f);
+        ball.transform.position = hero.transform.position;
+        EngineHost.Step(3);
+        Assert.NotNull(shooter.cacheBar);
+        shooter.isGreen = true;                      // the bar's green zone, when the attack comes
+        hero.Attack(true);
+        for (int i = 0; i < 300 && first; i++) EngineHost.Step(1);
+        Object.Destroy(ball);
+        EngineHost.Step(2);
+        Assert.False(first);
+        Assert.Equal(1, rally.counter);
+        Assert.Equal("1/2", TestScene.Field<TMPro.TextMeshProUGUI>(rally, "howManyBasketsText").text);
+        Assert.NotNull(rally.actualTarget);
+
+        // when the time runs out the round starts again
+        EngineHost.Step(3300);
+        Assert.Equal(2, builds);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void LinearRouteLeadsItsPlayerFromPointToPointAndHandsOverAtTheEnd()
+    {
+        EngineHost.Reset();
+        FloatingPlayer walker = null;
+        LinearRouteInput route = null;
+        var points = new LinearRouteInfo[2];
+        EngineHost.Build(() =>
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                points[i] = new GameObject("Point" + i).AddComponent<LinearRouteInfo>();
+                points[i].transform.position = new Vector3(0, 0, 5 * (i + 1));
+                points[i].data = new TargetInput.Data { range = 0.5f, speed = 1f };
+            }
+            walker = Hero("Walker", Vector3.zero);
+            World(walker);
+            route = walker.gameObject.AddComponent<LinearRouteInput>();
+            EngineHost.Set(route, "routeInfos", points);
+            EngineHost.Set(route, "loop", false);
+            EngineHost.Set(route, "nextInput", walker.gameObject.AddComponent<Stick>());
+        });
+        var reached = new System.Collections.Generic.List<string>();
+        foreach (var point in points) point.reachEvent.DynamicCalls += () => reached.Add(point.name);
+
+        EngineHost.Step(90);
+        Assert.Equal(new[] { "Point0" }, reached);
+        EngineHost.Step(90);
+        Assert.Equal(new[] { "Point0", "Point1" }, reached);
+        Assert.False(route.enabled);
+        EngineHost.Step(30);
+        Assert.InRange(walker.transform.position.z, 9.5f, 10.5f);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void SnokkoGarbageThrownAtTheCanWinsFromTheFrontAndLosesFromBehind()
+    {
+        EngineHost.Reset();
+        Random.InitState(1);
+        Savegame.self = new Savegame("Test", new SaveLocation()) { pixelmodeActive = false };
+        DefaultPlayer hero = null;
+        SnokkoGarbage garbage = null;
+        Transform can = null;
+        var played = new Counter[2];
+        EngineHost.Build(() =>
+        {
+            Floor();
+            hero = Athlete("Hero", new Vector3(0, 0.4f, 0));
+            World(hero);
+            Hud();
+            var mobil = new GameObject("Snokko").AddComponent<SnokkoMobil>();
+            can = new GameObject("Can").transform;
+            can.position = new Vector3(0, 0.5f, 6);
+            can.rotation = Quaternion.Euler(0, 180, 0);
+            can.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            mobil.target = can;
+            mobil.colliders = new System.Collections.Generic.List<Collider>();
+            mobil.animationTransform = new GameObject("Throw Animation").transform;
+            var spot = new GameObject("Garbage Spot");
+            spot.AddComponent<DelayedEvent>();
+            var go = new GameObject("Garbage");
+            go.transform.SetParent(spot.transform);
+            go.transform.position = new Vector3(0, 0.5f, 1);
+            go.transform.localScale = Vector3.one * 0.3f;
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<MeshCollider>();
+            var mesh = new GameObject("Mesh").AddComponent<MeshRenderer>();
+            mesh.material = new Material(Shader.Find("Standard"));
+            mesh.transform.SetParent(go.transform);
+            garbage = go.AddComponent<SnokkoGarbage>();
+            garbage.velocity = 10;
+            var trigger = new GameObject("Trigger");
+            trigger.transform.SetParent(go.transform, false);
+            garbage.playerTrigger = trigger.AddComponent<SphereCollider>();
+            garbage.playerTrigger.isTrigger = true;
+            TestScene.Field<UltEventBase>(trigger.AddComponent<PlayerEventTrigger>(), "enter").AddPersistentCall(garbage, nameof(SnokkoGarbage.enterTrigger));
+            var hand = new GameObject("Hand").transform;
+            new GameObject("Holder").transform.SetParent(hand);
+            garbage.show = new GameObject("Shown");
+            garbage.show.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+            garbage.show.transform.SetParent(hand.GetChild(0));
+            var directors = new[] { "Win", "Lose" };
+            for (int i = 0; i < 2; i++)
+            {
+                var director = new GameObject(directors[i]).AddComponent<PlayableDirector>();
+                var timeline = director.gameObject.AddComponent<TimelinePlayer>();
+                if (i == 0) { garbage.winAnim = timeline; mobil.win = director; }
+                else { garbage.looseAnim = timeline; mobil.loose = director; }
+            }
+        });
+
+        played[0] = TestScene.CountCalls(garbage.winAnim.gameObject, TestScene.Field<UltEvent>(garbage.winAnim, "onStart"));
+        played[1] = TestScene.CountCalls(garbage.looseAnim.gameObject, TestScene.Field<UltEvent>(garbage.looseAnim, "onStart"));
+
+        // the player walks into the garbage's trigger, takes it, and throws it with an attack from before the can
+        EngineHost.Step(2);
+        hero.transform.position = garbage.transform.position;
+        EngineHost.Step(3);
+        Assert.True(garbage.show.activeSelf);
+        hero.Attack(true);
+        EngineHost.Step(90);
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.Equal(new[] { 1, 0 }, new[] { played[0].calls, played[1].calls });
+
+        // thrown from behind the can, it misses
+        garbage.GarbageRespawn();
+        hero.transform.position = new Vector3(0, 0.4f, -5);
+        EngineHost.Step(130);
+        hero.transform.position = garbage.transform.position;
+        EngineHost.Step(3);
+        hero.transform.position = new Vector3(0, 0.4f, 12);
+        EngineHost.Step(2);
+        hero.Attack(true);
+        EngineHost.Step(90);
+        Assert.Equal(new[] { 1, 1 }, new[] { played[0].calls, played[1].calls });
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     // The player's stick: the move input a device gives the player it steers.

@@ -96,7 +96,7 @@ public sealed class FlipSprites : MonoBehaviour
         if (handleBillboard)
             SetBillboard(Mathf.Round(signedAngle / 45) * 45);
 
-        angle = Mathf.Abs(angle) / 22.5f;
+        angle = Mathf.Abs(signedAngle) / 22.5f;
 
         animationIndex = (FlipSpritesAnimationSet.Index)((int)Mathf.Round(angle / 2) + 1);
         if (animationSetChanged || animationIndexPrev != animationIndex || mirroring != wasMirrored)
