@@ -265,6 +265,6 @@ public class AnimalReturnState : AnimalStates
         {
             animal.meshRenderer.material.SetColor(ShaderID.noRegion.tint, tint + new Color(0, 0, 0, 0.01f));
         }
-        animal.SwitchState(animal.animationState);
+        else animal.SwitchState(animal.animationState);
     }
 }

@@ -43,7 +43,7 @@ public sealed class Wikingerkreis : Puzzle
     {
         foreach (EventEntity bale in bales)
         {
-            bale.attackedEvent = null;
+            bale.attackable = false;
         }
     }
 

@@ -134,7 +134,7 @@ public sealed class CubeFight : Entity
 
         delta *= (distance - deltaMagnitude) / deltaMagnitude;
 
-        return original + delta;
+        return original - delta;
     }
 
     private void StartMoveRandom(State next)
