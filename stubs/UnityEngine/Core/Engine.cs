@@ -58,6 +58,9 @@ namespace UnityEngine
             quitRequested = false;
             Coroutines.Clear();
             Time.Reset();
+            AudioListener.pause = false;
+            RenderSettings.skybox = null;
+            Input.Clear();
         }
 
         public static void ReportException(Exception e)

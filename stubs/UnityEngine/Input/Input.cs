@@ -14,6 +14,12 @@ namespace UnityEngine
         private static readonly Dictionary<KeyCode, Switch> keys = new Dictionary<KeyCode, Switch>();
         private static readonly Dictionary<string, Switch> buttons = new Dictionary<string, Switch>();
 
+        internal static void Clear()
+        {
+            keys.Clear();
+            buttons.Clear();
+        }
+
         public static bool GetKey(KeyCode key)
         {
             return IsDown(keys, key);
