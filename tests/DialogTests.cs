@@ -9,7 +9,7 @@ using Xunit;
 public class DialogTests
 {
     // The world a dialog needs: the player with its trigger, camera and input (menu map for the dialog), and the dialog box.
-    private sealed class World
+    internal sealed class World
     {
         public Player player;
         public PlayerInput input;
@@ -18,7 +18,7 @@ public class DialogTests
         public AnswerSelectionMenu answers;
     }
 
-    private static World NewWorld()
+    internal static World NewWorld()
     {
         var w = new World();
         Settings.self.language = SupportedLanguage.English;
@@ -93,7 +93,7 @@ public class DialogTests
 
     // A dialog as the inspector makes it: its file, the named events the file calls, and (for a choice) its answers' events;
     // it hides neither player nor inventory (that needs a Compass and an Inventory in the world).
-    private static ParsingDialogData NewDialog(string path, NamedEvent[] namedEvents, params UltEvent[] answerEvents)
+    internal static ParsingDialogData NewDialog(string path, NamedEvent[] namedEvents, params UltEvent[] answerEvents)
     {
         return new ParsingDialogData
         {

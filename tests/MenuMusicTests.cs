@@ -173,7 +173,7 @@ public class MenuMusicTests
 
     static Sprite Icon() => Sprite.Create(new Texture2D(2, 2, TextureFormat.RGB24, false), new Rect(0, 0, 2, 2), Vector2.zero);
 
-    static QuestlogSlot Slot(string name, Transform parent)
+    internal static QuestlogSlot Slot(string name, Transform parent)
     {
         var slot = UI<Image>(name, parent).gameObject.AddComponent<QuestlogSlot>();
         EngineHost.Set(slot, "questionMarker", new GameObject("?"));

@@ -240,6 +240,63 @@ public class MinigameTests
     }
 
     [Fact]
+    public void BasketballRoundIsLostWhenTheMainCompetitorsLastPointIsHit()
+    {
+        EngineHost.Reset();
+        Random.InitState(3);
+        Savegame.self = new Savegame("Test", new SaveLocation()) { pixelmodeActive = false };
+        DefaultPlayer rival = null;
+        BasketballCompetitor mine = null;
+        ScoreInvestigatorBattleRoyale investigator = null;
+        EngineHost.Build(() =>
+        {
+            Floor();
+            World(Athlete("Hero", new Vector3(20, 0.4f, 0)));
+            Hud();
+            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
+            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            var root = new GameObject("Game");
+            var loot = root.AddComponent<BasketballLootSpawner>();
+            EngineHost.Set(loot, "lootTime", 100f);
+            EngineHost.Set(loot, "specialBallTime", 100f);
+            investigator = root.AddComponent<ScoreInvestigatorBattleRoyale>();
+            var game = root.AddComponent<BasketballGame>();
+            investigator.game = game;
+            investigator.loseCanvas = new GameObject("Lose");
+            investigator.loseCanvas.SetActive(false);
+            EngineHost.Set(investigator, "playerCrown", EngineHost.CreatePrefab("Crown").AddComponent<SmoothParent>());
+            EngineHost.Set(investigator, "basketCrown", EngineHost.CreatePrefab("BasketCrown").AddComponent<SmoothParent>());
+            var heart = new GameObject("Heart");
+            heart.AddComponent<Animator>();
+            EngineHost.Set(investigator, "heartsPerScore", new System.Collections.Generic.List<GameObject> { heart });
+            EngineHost.Set(investigator, "counterForHearts", 1);
+            EngineHost.Set(game, "spawnBall", Ball("Ball", BallInfo.BallKind.Default, bar).GetComponent<BallCharger>());
+            EngineHost.Set(game, "lootSpawner", loot);
+            EngineHost.Set(game, "scoreInvestigator", investigator);
+            mine = Competitor(root.transform, new Vector3(0, 0, 30), 1, null);
+            EngineHost.Set(investigator, "mainCompetitor", mine);
+            rival = Athlete("Rival", new Vector3(-3, 0.4f, 0));
+            var input = rival.gameObject.AddComponent<BasketballInput>();
+            EngineHost.Set(input, "hitRatio", 1f);
+            EngineHost.Set(input, "directRatio", 1f);
+            Competitor(root.transform, new Vector3(0, 0, -30), 1, rival);
+        });
+        var lost = TestScene.CountCalls(investigator.gameObject, TestScene.Field<UltEvent>(investigator, "loseEvent"));
+        PlayerInfo.GetPlayer().camera = null;
+        rival.target = mine;
+
+        // the opponent takes a ball and hits the main competitor's basket: its last point is gone, the round is lost
+        for (int i = 0; i < 1200 && !mine.isDead; i++) EngineHost.Step(1);
+        EngineHost.Step(5);
+        Assert.True(mine.isDead);
+        Assert.NotEqual(0, lost.calls);
+        Assert.True(investigator.loseCanvas.activeSelf);
+        Assert.True(PlayerInfo.blocked);
+        Assert.Equal(0.15f, Time.timeScale);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void BallHolderThatIsHitDropsTheBallForOthersAndWithoutBallIsStunned()
     {
         EngineHost.Reset();
@@ -995,6 +1052,111 @@ public class MinigameTests
         hero.Attack(true);
         EngineHost.Step(90);
         Assert.Equal(new[] { 1, 1 }, new[] { played[0].calls, played[1].calls });
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TrainingStationTakesThePlayerInAndItsCoachJudgesTheTricksTried()
+    {
+        EngineHost.Reset();
+        Savegame.self = new Savegame("Test", new SaveLocation()) { pixelmodeActive = false };
+        EngineHost.RegisterScene("Global", 9, () => { });
+        SceneManager.LoadScene("Global", LoadSceneMode.Additive);
+        EngineHost.Step(1);                          // where Enterables keep their holders
+        FloatingPlayer hero = null;
+        TrainingstationController station = null;
+        Transform rider = null, jumpPos = null, location = null;
+        var dialogs = new DialogData[4];
+        EngineHost.Build(() =>
+        {
+            hero = Hero("Hero", Vector3.zero);
+            hero.device = hero.gameObject.AddComponent<Stick>();
+            hero.cursor = new GameObject("Cursor").AddComponent<PlayerCursor>();
+            EngineHost.Set(hero.cursor, "looker", hero.cursor.transform);
+            World(hero);
+            Hud();
+            EngineHost.Set(new GameObject("Dialog Box").AddComponent<DialogManager>(), "musicSource", new GameObject("Music").AddComponent<AudioSource>());
+
+            var go = new GameObject("Trainingsstation");
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            var clips = new RuntimeAnimatorController();
+            foreach (var (state, length) in new[] { ("Idle", 0.01f), ("Ollie", 0.3f), ("Grind", 1f), ("Spin", 2f) })
+                clips.AddState(state, new AnimationClip { length = length });
+            var animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = clips;
+            var animation = go.AddComponent<BaleAnimationController>();
+            foreach (var text in new[] { "lastTricksList", "lastTrickScore", "currentAirScore", "multiplicator", "lastTrickName", "totalScore", "oneEighty" })
+                EngineHost.Set(animation, text, new GameObject(text).AddComponent<Text>());
+            SetStruct(animation, "audioPlayers", (type, name) => Audio(name));
+            var mover = go.AddComponent<BaleMover>();
+            EngineHost.Set(mover, "rotatingBallen", new GameObject("Ballen"));
+            station = go.AddComponent<TrainingstationController>();
+            go.AddComponent<Enterable>();
+            station.animationController = animation;
+            station.playerController = go.AddComponent<HalfpipePlayerController>();
+            EngineHost.Set(station, "baleMover", mover);
+            EngineHost.Set(station, "baleAnimator", animator);
+            rider = new GameObject("Rider").transform;
+            rider.gameObject.SetActive(false);
+            jumpPos = new GameObject("Jump").transform;
+            jumpPos.position = Vector3.up * 2;
+            location = new GameObject("Location").transform;
+            location.position = new Vector3(0, 0, -3);
+            foreach (var (field, value) in new[] { ("player", rider), ("jumpPos", jumpPos), ("balePos", go.transform), ("location", location), ("dialogCamera", new GameObject("Coach Camera").transform) })
+                EngineHost.Set(station, field, value);
+            var ui = new GameObject("Training UI");
+            ui.SetActive(false);
+            EngineHost.Set(station, "UI", ui);
+            EngineHost.Set(station, "trickAudio", Audio("Tricks"));
+            foreach (var set in new[] { "defaultTricks", "leftTricks", "rightTricks" })
+                SetStruct(station, set, (type, name) => { var trick = System.Activator.CreateInstance(type); type.GetField("name").SetValue(trick, name == "quickTrick" ? "Ollie" : name == "mediumTrick" ? "Grind" : "Spin"); return trick; });
+            EngineHost.Set(station, "shortTrickScore", 60u);
+            var coach = new GameObject("Coach").AddComponent<MultiDialog>();
+            for (int i = 0; i < 4; i++) dialogs[i] = new DialogData { startEvent = new UltEvent(), finishEvent = new UltEvent(), music = new DialogMusic() };
+            EngineHost.Set(coach, "dialogs", System.Array.ConvertAll(dialogs, data => new ParsingDialogData { data = data }));
+            EngineHost.Set(station, "dialog", coach);
+        });
+        var crossHair = new GameObject("Cross Hair");
+        crossHair.SetActive(false);
+        PlayerInfo.GetPlayer().crossHair = crossHair.AddComponent<CrossHair>();
+        var said = new int[4];
+        for (int i = 0; i < 4; i++) { int index = i; dialogs[i].startEvent.DynamicCalls += () => said[index]++; }
+        EngineHost.Step(2);
+
+        // entering hands the player's device over to the station; its rider and UI come, the coach goes
+        station.StartTraining();
+        Assert.Same(station, PlayerInfo.GetMainPlayer());
+        Assert.False(hero.gameObject.activeSelf);
+        Assert.Same(hero.device, station.device);
+        Assert.True(rider.gameObject.activeSelf && TestScene.Field<GameObject>(station, "UI").activeSelf);
+        Assert.False(GameObject.Find("Coach"));
+
+        // a quick trick: the rider jumps while it lasts, its score counts into the air score
+        station.Jump(true);
+        EngineHost.Step(3);
+        Assert.Equal(jumpPos.position, rider.position);
+        EngineHost.Step(30);
+        Assert.Equal(station.transform.position, rider.position);
+        Assert.Equal("+60", TestScene.Field<Text>(station.animationController, "currentAirScore").text);
+
+        // leaving, the player stands at the station's location, and the coach judges one kind of trick tried
+        station.Leave();
+        Assert.Same(hero, PlayerInfo.GetMainPlayer());
+        Assert.Equal(location.position, hero.transform.position);
+        Assert.False(rider.gameObject.activeSelf);
+        Assert.Equal(new[] { 0, 1, 0, 0 }, said);
+
+        // all three kinds tried make the coach's last dialog; once won, the coach says nothing
+        station.StartTraining();
+        Assert.Equal("", TestScene.Field<Text>(station.animationController, "currentAirScore").text);
+        foreach (var trick in new System.Action<bool>[] { station.Jump, station.Attack, station.Throw }) { trick(true); EngineHost.Step(150); }
+        station.Leave();
+        Assert.Equal(new[] { 0, 1, 0, 1 }, said);
+        station.won = true;
+        station.StartTraining();
+        station.Leave();
+        Assert.Equal(new[] { 0, 1, 0, 1 }, said);
         Assert.Empty(EngineHost.Exceptions);
     }
 
