@@ -5,9 +5,6 @@ using UnityEngine;
 /// Hit stop: Stop freezes the game time for some real seconds.
 /// </summary>
 public static class TimeManager {
-    private sealed class Runner : MonoBehaviour { }
-
-    private static Runner runner;
     private static Coroutine stopping;
     private static float stopEnd;
     private static float scaleBefore = 1f;
@@ -18,7 +15,7 @@ public static class TimeManager {
         }
 
         float end = Time.unscaledTime + duration;
-        if (stopping != null && runner) {
+        if (stopping != null && Time.timeScale == 0f) {
             if (end > stopEnd) {
                 stopEnd = end;
             }
@@ -29,16 +26,10 @@ public static class TimeManager {
             return; // paused: nothing to stop
         }
 
-        if (!runner) {
-            var host = new GameObject("TimeManager");
-            Object.DontDestroyOnLoad(host);
-            runner = host.AddComponent<Runner>();
-        }
-
         stopEnd = end;
         scaleBefore = Time.timeScale;
         Time.timeScale = 0f;
-        stopping = runner.StartCoroutine(Stopping());
+        stopping = Utilities.StartGlobalCoroutine(Stopping());
     }
 
     private static IEnumerator Stopping() {

@@ -4,9 +4,6 @@ using UnityEngine;
 
 public static class AudioUtilities
 {
-    private sealed class Runner : MonoBehaviour { }
-
-    private static Runner runner;
     private static readonly Dictionary<AudioSource, Coroutine> fadings = new Dictionary<AudioSource, Coroutine>();
 
     /// <summary>
@@ -28,13 +25,7 @@ public static class AudioUtilities
             return;
         }
 
-        if (!runner)
-        {
-            var host = new GameObject("AudioUtilities");
-            Object.DontDestroyOnLoad(host);
-            runner = host.AddComponent<Runner>();
-        }
-        fadings[source] = runner.StartCoroutine(Fading(source, duration));
+        fadings[source] = Utilities.StartGlobalCoroutine(Fading(source, duration));
     }
 
     private static IEnumerator Fading(AudioSource source, float duration)

@@ -235,6 +235,24 @@ public static class Utilities
 
     #region Timing
 
+    private sealed class Runner : MonoBehaviour { }
+
+    private static Runner runner;
+
+    /// <summary>
+    /// Runs a coroutine of a static helper on an object that lives across scenes.
+    /// </summary>
+    public static Coroutine StartGlobalCoroutine(IEnumerator routine)
+    {
+        if (!runner)
+        {
+            var host = new GameObject("Utilities");
+            Object.DontDestroyOnLoad(host);
+            runner = host.AddComponent<Runner>();
+        }
+        return runner.StartCoroutine(routine);
+    }
+
     public static Coroutine InvokeDelayed(MonoBehaviour behaviour, Call call, float delay)
     {
         return behaviour.StartCoroutine(Delayed(call, delay));
