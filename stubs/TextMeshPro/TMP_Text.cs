@@ -1,5 +1,4 @@
 // Stand-in for TMPro's TMP_Text (text, font and size as state; preferred width estimated from them): written from the callers in src/.
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro

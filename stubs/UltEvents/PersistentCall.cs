@@ -14,7 +14,6 @@ namespace UltEvents
         private readonly UnityEngine.Object target;
         private readonly string methodName;
         private readonly object[] arguments;
-        private readonly Delegate method;
 
         private MethodInfo resolvedMethod;
         private Type resolvedType;
@@ -31,21 +30,7 @@ namespace UltEvents
             this.arguments = arguments ?? Array.Empty<object>();
         }
 
-        internal PersistentCall(Delegate method)
-        {
-            this.method = method ?? throw new ArgumentNullException(nameof(method));
-            arguments = Array.Empty<object>();
-        }
-
-        internal bool IsTargetDestroyed
-        {
-            get
-            {
-                if (method != null)
-                    return method.Target is UnityEngine.Object unityTarget && unityTarget == null;
-                return target == null;
-            }
-        }
+        internal bool IsTargetDestroyed => target == null;
 
         internal void Invoke(object[] eventArguments)
         {
@@ -54,27 +39,12 @@ namespace UltEvents
 
             try
             {
-                if (method != null)
-                    InvokeDelegate(eventArguments);
-                else
-                    InvokeByName(eventArguments);
+                InvokeByName(eventArguments);
             }
             catch (TargetInvocationException exception) when (exception.InnerException != null)
             {
                 ExceptionDispatchInfo.Capture(exception.InnerException).Throw();
             }
-        }
-
-        private void InvokeDelegate(object[] eventArguments)
-        {
-            ParameterInfo[] parameters = method.Method.GetParameters();
-            if (parameters.Length == 0)
-                method.DynamicInvoke();
-            else if (Fits(parameters, eventArguments))
-                method.DynamicInvoke(eventArguments);
-            else
-                throw new ArgumentException("The persistent call " + method.Method.Name +
-                    " does not take the event's parameters.");
         }
 
         private void InvokeByName(object[] eventArguments)

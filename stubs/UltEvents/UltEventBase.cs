@@ -16,13 +16,6 @@ namespace UltEvents
             return call;
         }
 
-        public PersistentCall AddPersistentCall(Delegate method)
-        {
-            PersistentCall call = new PersistentCall(method);
-            persistentCalls.Add(call);
-            return call;
-        }
-
         protected void InvokePersistentCalls(object[] arguments)
         {
             PersistentCall[] calls = persistentCalls.ToArray();

@@ -13,8 +13,6 @@ namespace UnityEngine
             set => m_Animation = value;
         }
 
-        public bool isPlaying => m_Animation != null && enabled && Time.time - playStart < m_Animation.length;
-
         public bool Play()
         {
             if (m_Animation == null)

@@ -122,11 +122,6 @@ namespace UnityEngine
             values[StringToHash(name)] = value;
         }
 
-        public void SetFloat(int id, float value)
-        {
-            values[id] = value;
-        }
-
         public float GetFloat(string name)
         {
             return GetFloat(StringToHash(name));
@@ -202,19 +197,9 @@ namespace UnityEngine
             GoTo(StringToHash(stateName), layer, normalizedTime, 0f, false);
         }
 
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            GoTo(stateNameHash, layer, normalizedTime, 0f, false);
-        }
-
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
         {
             GoTo(StringToHash(stateName), layer, normalizedTimeOffset, normalizedTransitionDuration, true);
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            GoTo(stateHashName, layer, normalizedTimeOffset, normalizedTransitionDuration, true);
         }
 
         public bool IsInTransition(int layerIndex)

@@ -49,12 +49,6 @@ namespace UnityEngine.Playables
             set => m_PlayableAsset = value;
         }
 
-        public DirectorWrapMode extrapolationMode
-        {
-            get => m_WrapMode;
-            set => m_WrapMode = value;
-        }
-
         public double initialTime
         {
             get => m_InitialTime;
@@ -91,11 +85,6 @@ namespace UnityEngine.Playables
         public Object GetGenericBinding(Object key)
         {
             return key != null && genericBindings.TryGetValue(key, out Object value) ? value : null;
-        }
-
-        public void SetGenericBinding(Object key, Object value)
-        {
-            genericBindings[key] = value;
         }
 
         // One frame of the director: time runs on; at the end it holds, loops or stops, by extrapolationMode.

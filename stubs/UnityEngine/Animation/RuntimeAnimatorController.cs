@@ -5,10 +5,7 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType
     {
-        Float = 1,
-        Int = 3,
-        Bool = 4,
-        Trigger = 9
+        Bool = 4
     }
 
     public class AnimatorControllerParameter
@@ -31,22 +28,6 @@ namespace UnityEngine
 
         private readonly List<State> states = new List<State>();
         private readonly List<AnimatorControllerParameter> parameterList = new List<AnimatorControllerParameter>();
-
-        public AnimationClip[] animationClips
-        {
-            get
-            {
-                List<AnimationClip> clips = new List<AnimationClip>();
-                foreach (State state in states)
-                {
-                    if (state.clip != null && !clips.Contains(state.clip))
-                    {
-                        clips.Add(state.clip);
-                    }
-                }
-                return clips.ToArray();
-            }
-        }
 
         internal IReadOnlyList<AnimatorControllerParameter> parameters => parameterList;
 

@@ -13,18 +13,16 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal readonly string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitFor;
         internal double resumeAt;
         internal long tick;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             this.routine = routine;
-            this.methodName = methodName;
             stack.Push(routine);
         }
     }
@@ -132,7 +130,7 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> running = new List<Coroutine>();
 
-        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -143,7 +141,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner?.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine(owner, routine, methodName);
+            Coroutine c = new Coroutine(owner, routine);
             running.Add(c);
             Advance(c);
             return c;
@@ -162,17 +160,6 @@ namespace UnityEngine
             foreach (Coroutine c in running.ToArray())
             {
                 if (c.owner == owner && c.routine == routine && !c.done)
-                {
-                    Finish(c);
-                }
-            }
-        }
-
-        public static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in running.ToArray())
-            {
-                if (c.owner == owner && c.methodName == methodName && !c.done)
                 {
                     Finish(c);
                 }

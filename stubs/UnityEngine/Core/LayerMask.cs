@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.LayerMask with a fixed layer table (Unity's built-in layers and the names the game uses): written from the callers in src/.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public struct LayerMask
@@ -25,29 +23,9 @@ namespace UnityEngine
             return names;
         }
 
-        public int value
-        {
-            get => mask;
-            set => mask = value;
-        }
-
         public static implicit operator int(LayerMask m)
         {
             return m.mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            return new LayerMask { mask = intVal };
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer > 31)
-            {
-                return "";
-            }
-            return layerNames[layer] ?? "";
         }
 
         public static int NameToLayer(string layerName)

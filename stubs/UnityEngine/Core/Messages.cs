@@ -146,23 +146,5 @@ namespace UnityEngine
             }
             return received;
         }
-
-        public static IEnumerator CallForEnumerator(MonoBehaviour target, string name)
-        {
-            MethodInfo m = Find(target.GetType(), name);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                return null;
-            }
-            try
-            {
-                return (IEnumerator)m.Invoke(target, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                Engine.ReportException(e.InnerException ?? e);
-                return null;
-            }
-        }
     }
 }

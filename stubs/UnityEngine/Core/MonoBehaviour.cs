@@ -7,18 +7,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            IEnumerator routine = Messages.CallForEnumerator(this, methodName);
-            if (routine == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Coroutines.Start(this, routine, methodName);
+            return Coroutines.Start(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -29,11 +18,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             Coroutines.Stop(this, routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.Stop(this, methodName);
         }
 
         public void StopAllCoroutines()

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Object (identity, destroyed-equals-null, Instantiate, Destroy, Find): written from the callers in src/.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,11 +35,6 @@ namespace UnityEngine
         internal virtual void SetObjectName(string value)
         {
             objectName = value;
-        }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
         }
 
         public override int GetHashCode()

@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime => unscaledDeltaTimeValue;
 
-        public static float realtimeSinceStartup => (float)unscaledTimeValue;
-
         public static int frameCount => frameCountValue;
 
         public static float fixedDeltaTime

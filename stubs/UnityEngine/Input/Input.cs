@@ -30,21 +30,6 @@ namespace UnityEngine
             return WentTo(keys, key, true);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return WentTo(keys, key, false);
-        }
-
-        public static bool GetButton(string buttonName)
-        {
-            return IsDown(buttons, buttonName);
-        }
-
-        public static bool GetButtonDown(string buttonName)
-        {
-            return WentTo(buttons, buttonName, true);
-        }
-
         public static bool GetButtonUp(string buttonName)
         {
             return WentTo(buttons, buttonName, false);

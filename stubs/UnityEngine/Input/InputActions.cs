@@ -48,8 +48,6 @@ namespace UnityEngine.InputSystem
 
         public bool enabled { get; private set; }
 
-        internal IReadOnlyList<InputAction> actionsList => actionList;
-
         public void Enable()
         {
             enabled = true;

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Space = 32,
         L = 108,
         UpArrow = 273,

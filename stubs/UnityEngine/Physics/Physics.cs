@@ -60,24 +60,6 @@ namespace UnityEngine
             return ignoredPairs.TryGetValue(a, out HashSet<Collider> set) && set.Contains(b);
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)
-            {
-                throw new ArgumentException("layer numbers must be between 0 and 31");
-            }
-            if (ignore)
-            {
-                ignoredLayers[layer1] |= 1 << layer2;
-                ignoredLayers[layer2] |= 1 << layer1;
-            }
-            else
-            {
-                ignoredLayers[layer1] &= ~(1 << layer2);
-                ignoredLayers[layer2] &= ~(1 << layer1);
-            }
-        }
-
         public static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
             if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)

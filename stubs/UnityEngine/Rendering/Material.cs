@@ -55,8 +55,6 @@ namespace UnityEngine
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float value) ? value : 0f;
 
         // Integer properties are stored as floats, as Unity does.
-        public void SetInt(string name, int value) => SetFloat(name, value);
-
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
 
         public int GetInt(string name) => (int)GetFloat(name);
@@ -76,11 +74,7 @@ namespace UnityEngine
             return new Color(v.x, v.y, v.z, v.w);
         }
 
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-
         public void SetVector(int nameID, Vector4 value) => vectors[nameID] = value;
-
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
 
         public Vector4 GetVector(int nameID) => vectors.TryGetValue(nameID, out Vector4 value) ? value : new Vector4(0f, 0f, 0f, 0f);
 

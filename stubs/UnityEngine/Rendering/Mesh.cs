@@ -43,48 +43,9 @@ namespace UnityEngine
             }
         }
 
-        // All submeshes' triangles in order; setting them makes one submesh.
-        public int[] triangles
-        {
-            get
-            {
-                List<int> all = new List<int>();
-                foreach (int[] tris in subMeshes)
-                {
-                    all.AddRange(tris);
-                }
-                return all.ToArray();
-            }
-            set
-            {
-                subMeshes.Clear();
-                subMeshes.Add(value == null ? new int[0] : (int[])value.Clone());
-            }
-        }
-
         public int[] GetTriangles(int submesh) => (int[])subMeshes[submesh].Clone();
 
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            if (submesh >= subMeshes.Count)
-            {
-                subMeshCount = submesh + 1;
-            }
-            subMeshes[submesh] = triangles == null ? new int[0] : (int[])triangles.Clone();
-        }
-
         public int blendShapeCount => blendShapes.Count;
-
-        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
-        {
-            BlendShape shape = blendShapes.Find(s => s.name == shapeName);
-            if (shape == null)
-            {
-                shape = new BlendShape { name = shapeName };
-                blendShapes.Add(shape);
-            }
-            shape.frames.Add((Vector3[])deltaVertices.Clone());
-        }
 
         // Fills deltaVertices with the frame's vertex offsets; normals and tangents are not kept.
         public void GetBlendShapeFrameVertices(int shapeIndex, int frameIndex, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)

@@ -160,32 +160,6 @@ namespace UnityEngine
                 set => system.mainStartColor = value;
             }
 
-            public MinMaxCurve startLifetime
-            {
-                get => system.mainStartLifetime;
-                set => system.mainStartLifetime = value;
-            }
-
-            public float duration
-            {
-                get => system.mainDuration;
-                set
-                {
-                    system.Advance();
-                    system.mainDuration = value;
-                }
-            }
-
-            public bool loop
-            {
-                get => system.mainLoop;
-                set
-                {
-                    system.Advance();
-                    system.mainLoop = value;
-                }
-            }
-
             public int maxParticles
             {
                 get => system.mainMaxParticles;

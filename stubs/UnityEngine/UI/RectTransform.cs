@@ -14,24 +14,6 @@ namespace UnityEngine
         private Vector2 _pivot = new Vector2(0.5f, 0.5f);
         private Vector2 _sizeDelta = new Vector2(100f, 100f);
 
-        public Vector2 anchorMin
-        {
-            get { return _anchorMin; }
-            set { KeepAnchored(() => _anchorMin = value); }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return _anchorMax; }
-            set { KeepAnchored(() => _anchorMax = value); }
-        }
-
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-            set { KeepAnchored(() => _pivot = value); }
-        }
-
         public Vector2 sizeDelta
         {
             get { return _sizeDelta; }
@@ -101,13 +83,6 @@ namespace UnityEngine
             float ax = _anchorMin.x + (_anchorMax.x - _anchorMin.x) * _pivot.x;
             float ay = _anchorMin.y + (_anchorMax.y - _anchorMin.y) * _pivot.y;
             return new Vector2(r.x + r.width * ax, r.y + r.height * ay);
-        }
-
-        private void KeepAnchored(System.Action change)
-        {
-            Vector2 anchored = anchoredPosition;
-            change();
-            anchoredPosition = anchored;
         }
     }
 }

@@ -43,16 +43,6 @@ namespace UnityEngine.SceneManagement
             return roots.ToArray();
         }
 
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a.handleValue == b.handleValue;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a.handleValue != b.handleValue;
-        }
-
         public override bool Equals(object other)
         {
             return other is Scene s && s.handleValue == handleValue;
@@ -72,7 +62,6 @@ namespace UnityEngine.SceneManagement
 
     public enum UnloadSceneOptions
     {
-        None = 0,
         UnloadAllEmbeddedSceneObjects = 1
     }
 }

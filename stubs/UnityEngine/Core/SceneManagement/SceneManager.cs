@@ -25,8 +25,6 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(scene);
         }
 
-        public static int sceneCount => SceneRegistry.scenes.Count;
-
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             SceneRegistry.QueueLoad(sceneName, -1, mode);
@@ -42,11 +40,6 @@ namespace UnityEngine.SceneManagement
             return SceneRegistry.QueueLoad(sceneName, -1, mode);
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return SceneRegistry.QueueLoad(null, sceneBuildIndex, mode);
-        }
-
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             return SceneRegistry.QueueUnload(SceneRegistry.FindLoaded(sceneName, -1));
@@ -57,40 +50,14 @@ namespace UnityEngine.SceneManagement
             return UnloadSceneAsync(sceneName);
         }
 
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-        {
-            return SceneRegistry.QueueUnload(SceneRegistry.FindLoaded(null, sceneBuildIndex));
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return SceneRegistry.QueueUnload(SceneRegistry.Get(scene.handle));
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(SceneRegistry.activeHandle);
         }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-            SceneRegistry.activeHandle = scene.handle;
-            return true;
-        }
-
         public static Scene GetSceneByName(string name)
         {
             SceneData data = SceneRegistry.FindLoaded(name, -1);
-            return data != null ? new Scene(data.handle) : default;
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            SceneData data = SceneRegistry.FindLoaded(null, buildIndex);
             return data != null ? new Scene(data.handle) : default;
         }
 
