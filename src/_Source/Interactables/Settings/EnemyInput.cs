@@ -168,7 +168,7 @@ public sealed class EnemyInput : Controller
             currentTarget = player.target.center.position;
         }
         // If reached the target, update target, constantly follow player if target is set
-        else if (Vector2.Distance(player.transform.position, currentTarget) < 0.25)
+        else if (Vector3.Distance(player.transform.position, currentTarget) < 0.25)
         {
             UpdateTarget(player, false);
         }
