@@ -315,4 +315,62 @@ public class DialogTests
         Assert.Equal((2, 1), (entries[1].offset, entries[1].choiceIndex));
         Assert.Equal(DialogContinueType.Default, entries[2].continueType);
     }
+
+    [Fact]
+    public void ContextDialogueAndStartDialogSelectorStartTheDialogTheirRulesChoose()
+    {
+        EngineHost.Reset();
+        World w = null;
+        ContextDialogue context = null;
+        MultiDialog selected = null;
+        StartDialogSelector selector = null;
+        EngineHost.Build(() =>
+        {
+            w = NewWorld();
+            context = NewNpc("Oddo", NewDialog("Village/OddoAreas", new NamedEvent[0])).gameObject.AddComponent<ContextDialogue>();
+            EngineHost.Set(context, "context", 7u);
+            EngineHost.Set(context, "progress", 3);
+            selected = NewNpc("Ruffy", NewDialog("Village/OddoAreas", new NamedEvent[0]), NewDialog("Village/OddoGreeting", new NamedEvent[0]),
+                NewDialog("Village/OddoAreas", new NamedEvent[0]), NewDialog("Village/OddoQuest", new NamedEvent[0]));
+            selector = selected.gameObject.AddComponent<StartDialogSelector>();
+            EngineHost.Set(selector, "dialog", selected);
+        });
+        var activated = TestScene.CountCalls(context.gameObject, TestScene.Field<UltEvent>(context, "activateEvent"));
+        EngineHost.Step(5);
+
+        // ContextDialogue starts only at its progress, filling in how many of its context's indices are activated.
+        context.StartDialogIf(1);
+        EngineHost.Step(60);
+        Assert.False(PlayerInfo.blocked);
+        Assert.Equal(0, activated.calls);
+        context.IncreaseProgress();
+        Savegame.self.activated.Add(7, 0);
+        Savegame.self.activated.Add(7, 4);
+        context.StartDialogIf(1);
+        EngineHost.Step(60);
+        Assert.True(PlayerInfo.blocked);
+        Assert.Equal(1, activated.calls);
+        Assert.Equal("2 of my hideouts are still hidden.", Shown(w.text));
+        Submit(w);
+        EngineHost.Step(60);
+        Assert.False(PlayerInfo.blocked);
+
+        // StartDialogSelector: the town stars (0-5) alone choose dialog 1; with the level stars (6-11) too, dialog 3.
+        for (uint i = 0; i < 6; i++) Savegame.self.activated.Add(StartDialogSelector.context, i);
+        selector.Refresh();
+        selected.StartDialog();
+        EngineHost.Step(120);
+        Assert.Equal("Hello, traveller!\nWelcome to our village.", Shown(w.text));
+        Submit(w);
+        EngineHost.Step(60);
+        Submit(w);
+        EngineHost.Step(60);
+        Assert.False(PlayerInfo.blocked);
+        for (uint i = 6; i < 12; i++) Savegame.self.activated.Add(StartDialogSelector.context, i);
+        selector.Refresh();
+        selected.StartDialog();
+        EngineHost.Step(150);
+        Assert.StartsWith("The essences of the old mill are lost.", Shown(w.text));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }

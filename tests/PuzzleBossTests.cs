@@ -720,6 +720,7 @@ public class PuzzleBossTests
     public void AnimalsWanderNearHomeFleeWhenHitAndFadeBackIn()
     {
         EngineHost.Reset();
+        Random.InitState(3);                            // the idle times are random: a seed that walks within the twenty seconds
         MammalStateManager mammal = null;
         GameObject body = null;
         Material fleeRight = null;

@@ -61,6 +61,7 @@ namespace UnityEngine
             AudioListener.pause = false;
             RenderSettings.skybox = null;
             Input.Clear();
+            Random.InitState(0);
         }
 
         public static void ReportException(Exception e)
