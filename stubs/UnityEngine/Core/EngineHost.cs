@@ -60,6 +60,12 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Hands an asset to Resources.Load under its path, as the project's Resources folder holds it; looked up before the disk.</summary>
+        public static void AddResource(string path, Object asset)
+        {
+            Resources.HandIn(path, asset);
+        }
+
         public static T Set<T>(T target, string fieldName, object value)
         {
             object current = target;

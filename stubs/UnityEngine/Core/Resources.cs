@@ -8,16 +8,27 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        private static readonly Dictionary<string, Object> handedIn = new Dictionary<string, Object>();
 
         internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         internal static void Reset()
         {
             loaded.Clear();
+            handedIn.Clear();
+        }
+
+        internal static void HandIn(string path, Object asset)
+        {
+            handedIn[path] = asset;
         }
 
         public static T Load<T>(string path) where T : Object
         {
+            if (handedIn.TryGetValue(path, out Object asset))
+            {
+                return asset as T;
+            }
             return LoadCached(path, typeof(T)) as T;
         }
 
