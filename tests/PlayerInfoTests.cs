@@ -499,6 +499,34 @@ public class PlayerInfoTests
     }
 
     [Fact]
+    public void ACameraSetterRegionAppliesToThePlayer()
+    {
+        NewGame();
+        World world = null;
+        PlayerCameraSettings data = null;
+        EngineHost.Build(() =>
+        {
+            world = new World();
+            var region = new GameObject("Region");
+            region.transform.position = new Vector3(0, 0.5f, 6);
+            region.transform.localScale = new Vector3(4, 2, 4);
+            region.AddComponent<BoxCollider>().isTrigger = true;
+            data = region.AddComponent<PlayerCameraSettings>();
+            data.fov = 70f;
+            data.midDistance = 12f;
+            EngineHost.Set(region.AddComponent<CameraSetter>(), "data", data);
+        });
+        EngineHost.Step(30);
+        Assert.Equal(45f, world.player.cameraSettings.fov);
+        world.input.Send("Movement", new Vector2(0, 1));
+        EngineHost.Step(150);
+        Assert.Equal(70f, world.player.cameraSettings.fov);
+        Assert.Equal(12f, world.player.cameraSettings.midDistance);
+        Assert.Equal(70f, world.camera.GetComponent<Camera>().fieldOfView, 3);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void SpeechShowsNearThePlayerAndTheDialogLockHidesItAndKeepsThePauseClosed()
     {
         NewGame();

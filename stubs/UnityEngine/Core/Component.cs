@@ -10,9 +10,16 @@ namespace UnityEngine
         internal bool started;
         internal bool enableRunning;
 
+        // A component made with `new` has no engine object behind it: it equals null, as in Unity, till the engine attaches it to a GameObject.
+        public Component()
+        {
+            isDestroyed = true;
+        }
+
         internal void AttachTo(GameObject go)
         {
             owner = go;
+            isDestroyed = false;
         }
 
         public GameObject gameObject => owner;
