@@ -195,6 +195,37 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // Job 1: a tree watered late, loops behind its target, still falls into step
+    [Fact]
+    public void PuzzleTreeWateredLateFallsIntoStepWithItsTarget()
+    {
+        EngineHost.Reset();
+        var lit = Kind("Lit");
+        PuzzleTree tree = null;
+        Animator target = null;
+        EngineHost.Build(() =>
+        {
+            target = Moves(new GameObject("Target"), 1, "Sway");
+            var action = Changeable(new GameObject("Branch"), Kind("None"), lit).gameObject.AddComponent<EssenceAction>();
+            EngineHost.Set(action, "essences", new[] { lit });
+            var go = new GameObject("Tree");
+            Moves(go, 1, "Sway");
+            tree = go.AddComponent<PuzzleTree>();
+            EngineHost.Set(tree, "targetAnimator", target);
+            EngineHost.Set(tree, "actions", new[] { action });
+            EngineHost.Set(tree, "count", 1u);
+            EngineHost.Set(tree, "inactiveSpeedMax", 0f);
+        });
+        var own = tree.GetComponent<Animator>();
+        EngineHost.Step(240);                                                   // unwatered it stands while its target sways on
+        tree.Apply();
+        EngineHost.Step(480);
+        float gap = own.GetCurrentAnimatorStateInfo(0).normalizedTime - target.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        Assert.True(Mathf.Abs(gap - Mathf.Round(gap)) < 0.01f, $"{gap}");
+        Assert.InRange(own.speed, 0.8f, 1.2f);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     // Job 1: the crate riddle starts over once too few crates are left
     [Fact]
     public void KistenraetselSetsThePlayerBackAndRebuildsItselfOnceTooFewCratesAreLeft()
@@ -341,9 +372,8 @@ public class CreatureRiddleTests
         Assert.NotNull(GameObject.Find("Ice Explosion(Clone)"));
         EngineHost.Step(5 + 60);                           // the fog fades in five steps, then lives its second
         Assert.Single(Object.FindObjectsOfType<ParticleSystem>());
-        int stops = thawed.calls;                          // the stop event then repeats each fixed step till the next freeze (as found)
         EngineHost.Step(6);
-        Assert.Equal(stops + 5, thawed.calls);
+        Assert.Equal(1, thawed.calls);                     // the freeze ends once
         Assert.Equal(1, frozen.calls);                     // a damaged hand does not freeze again
         hand.SetBool("resetDefault", true);
         EngineHost.Step(2);

@@ -147,6 +147,33 @@ public class EnemyTests
     }
 
     [Fact]
+    public void SimpleRouteInputWalksARouteAlongZToItsEnd()
+    {
+        EngineHost.Reset();
+        SimpleEnemy walker = null;
+        var route = new Transform[3];
+        EngineHost.Build(() =>
+        {
+            Hero(new Vector3(-20, 0.5f, 0));
+            walker = Enemy<SimpleEnemy>("Walker", new Vector3(0, 0.5f, 0), 1, 1);
+            for (int i = 0; i < 3; i++)
+                (route[i] = Thing("Point" + i, true).transform).position = new Vector3(0, 0.5f, 5 * i);
+            var input = walker.gameObject.AddComponent<SimpleRouteInput>();
+            input.targets = route;
+            EngineHost.Set(input, "speed", 2f);
+        });
+
+        // from each point it heads on to the next along z; from the last it turns back to the first
+        foreach (var (next, heading) in new[] { (1, 2f), (2, 2f), (0, -2f) })
+        {
+            EngineHost.Step(3);
+            Assert.Equal(new Vector3(0, 0, heading), walker.absoluteMovement);
+            walker.transform.position = route[next].position;
+        }
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void StoneguyShedsItsStonesSpinsAtThePlayerAndDiesOnlyOnceItsStackHasFallen()
     {
         EngineHost.Reset();

@@ -311,6 +311,47 @@ public class EssenceTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    [Fact]
+    public void RoottreeIsSolvedAfterAFullReset()
+    {
+        EngineHost.Reset();
+        Essence off = NewEssence("Off"), on = NewEssence("On");
+        var sockets = new EssenceObject[4];
+        Roottree roottree = null;
+        EngineHost.Build(() =>
+        {
+            PlayerInfo.settings.defaultGround = ScriptableObject.CreateInstance<GroundOptions>();
+            roottree = new GameObject("Roottree").AddComponent<Roottree>();
+            EngineHost.Set(roottree, "treeAnim", roottree.gameObject.AddComponent<Animator>());
+            var plates = new RoottreePlate[2];
+            for (int i = 0; i < 2; i++)
+            {
+                plates[i] = new GameObject("Plate" + i).AddComponent<RoottreePlate>();
+                plates[i].transform.SetParent(roottree.transform);
+                for (int j = 2 * i; j < 2 * i + 2; j++)
+                    sockets[j] = NewEssenceObject("Socket" + j, new Vector3(3 * j, 0, 0), off, off, on);
+                EngineHost.Set(plates[i], "sockets", new[] { sockets[2 * i], sockets[2 * i + 1] });
+                EngineHost.Set(plates[i], "activeEssence", on);
+                EngineHost.Set(plates[i], "inactiveEssence", off);
+                EngineHost.Set(plates[i], "solutionCount", 1);
+            }
+            EngineHost.Set(roottree, "plates", plates);
+        });
+        var solved = TestScene.CountCalls(new GameObject("Solved"), TestScene.Field<UltEvents.UltEvent>(roottree, "solutionEvent"));
+        var reset = TestScene.CountCalls(new GameObject("Reset"), TestScene.Field<UltEvents.UltEvent>(roottree, "resetEvent"));
+        EngineHost.Step(5);
+
+        // every socket active: the tree resets them all; then one active socket on each plate solves it
+        void Activate(params int[] which) { foreach (var i in which) { sockets[i].TryChangeEssence(on); EngineHost.Step(70); } }
+        Activate(0, 1, 2, 3);
+        Assert.NotEqual(0, reset.calls);
+        Assert.All(sockets, socket => Assert.Same(off, socket.currentEssence));
+        int resets = reset.calls;
+        Activate(0, 2);
+        Assert.Equal((resets, 1), (reset.calls, solved.calls));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     private static T NewUI<T>(string name, Transform parent) where T : Component
     {
         var go = new GameObject(name);
@@ -434,11 +475,12 @@ public class EssenceTests
         Assert.NotNull(GameObject.Find("Leaves(Clone)"));
         Assert.Equal(0u, PlayerInfo.applying);
 
-        // A plain surface is scanned through its texture's essence; focused again, its texture lights up.
+        // A plain surface is scanned through its texture's essence; its texture lights up when focused, first and again.
         crossHair.SetApplyMode(false);
         camera.position = player.transform.position = new Vector3(20, 1, -5);
         EngineHost.Step(5);
         Assert.Same(rock, Inventory.preview);
+        Assert.Equal(1f, GameObject.Find("Rock Wall").GetComponent<Renderer>().materials[0].GetFloat("_Light4"));
         camera.position = player.transform.position = new Vector3(30, 1, -5);
         EngineHost.Step(3);
         camera.position = player.transform.position = new Vector3(20, 1, -5);

@@ -297,6 +297,54 @@ public class MinigameTests
     }
 
     [Fact]
+    public void BasketballRivalHoldingABallIsKilledAndDropsIt()
+    {
+        EngineHost.Reset();
+        Savegame.self = new Savegame("Test", new SaveLocation()) { pixelmodeActive = false };
+        DefaultPlayer hero = null, rival = null;
+        BasketballCompetitor theirs = null;
+        GameObject ball = null;
+        EngineHost.Build(() =>
+        {
+            Floor();
+            hero = Athlete("Hero", new Vector3(20, 0.4f, 0));
+            World(hero);
+            Hud();
+            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
+            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            var root = new GameObject("Game");
+            var loot = root.AddComponent<BasketballLootSpawner>();
+            EngineHost.Set(loot, "lootTime", 100f);
+            EngineHost.Set(loot, "specialBallTime", 100f);
+            var investigator = root.AddComponent<ScoreInvestigatorBattleRoyale>();
+            var game = root.AddComponent<BasketballGame>();
+            investigator.game = game;
+            EngineHost.Set(investigator, "playerCrown", EngineHost.CreatePrefab("Crown").AddComponent<SmoothParent>());
+            EngineHost.Set(investigator, "basketCrown", EngineHost.CreatePrefab("BasketCrown").AddComponent<SmoothParent>());
+            var prefab = Ball("Ball", BallInfo.BallKind.Default, bar);
+            EngineHost.Set(game, "spawnBall", prefab.GetComponent<BallCharger>());
+            EngineHost.Set(game, "lootSpawner", loot);
+            EngineHost.Set(game, "scoreInvestigator", investigator);
+            Competitor(root.transform, new Vector3(0, 0, 30), 2, null);
+            rival = Athlete("Rival", new Vector3(-3, 0.4f, 0));
+            rival.gameObject.AddComponent<BasketballInput>();
+            theirs = Competitor(root.transform, new Vector3(0, 0, -30), 1, rival);
+            ball = Object.Instantiate(prefab, rival.transform.position, Quaternion.identity);
+        });
+
+        // the rival takes the ball; its last point gone, it leaves the field and lets the ball go
+        EngineHost.Step(2);
+        Assert.Equal(rival.transform, ball.transform.parent);
+        theirs.SetScore(hero, 0);
+        EngineHost.Step(2);
+        Assert.True(theirs.isDead);
+        Assert.False(rival);
+        Assert.Null(ball.transform.parent);
+        Assert.False(ball.GetComponent<SphereCollider>().enabled);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void BallHolderThatIsHitDropsTheBallForOthersAndWithoutBallIsStunned()
     {
         EngineHost.Reset();
@@ -901,8 +949,8 @@ public class MinigameTests
         Input.SetKey(KeyCode.LeftShift, false);
         Assert.True(hero.transform.position.y > ground + 0.5f);
 
-        // the player takes the ball (its power bar follows it) and shoots it; a green ball in the basket scores it:
-        // the stand sinks away, the count and the time go up, the next stand comes
+        // the player takes the ball (its power bar follows it) and shoots it in the bar's green zone; the ball in the basket
+        // scores it: the stand sinks away, the count and the time go up, the next stand comes
         var ball = new GameObject("Ball");
         ball.AddComponent<SphereCollider>().isTrigger = true;
         ball.AddComponent<BoxCollider>().isTrigger = true;    // what the basket feels, when the pick-up sphere is off
@@ -913,6 +961,15 @@ public class MinigameTests
         var shooter = ball.AddComponent<ParabolaShooter>();
         var bar = EngineHost.CreatePrefab("Power Bar");
         bar.AddComponent<PseudoParent>();
+        var zones = new GameObject("Bar").transform;           // the cursor, the green zone and the direct zone
+        zones.SetParent(bar.transform);
+        for (int i = 0; i < 3; i++) new GameObject("Zone" + i).transform.SetParent(zones);
+        zones.GetChild(1).localScale = new Vector3(0.85f, 0.25f, 0.25f);
+        zones.GetChild(2).localScale = new Vector3(0.33f, 0.25f, 0.25f);
+        var power = bar.AddComponent<PowerBar>();
+        EngineHost.Set(power, "cursor", zones.GetChild(0));
+        EngineHost.Set(power, "succeedZone", zones.GetChild(1));
+        EngineHost.Set(power, "directZone", zones.GetChild(2));
         EngineHost.Set(shooter, "powerBar", bar);
         var first = rally.actualTarget;
         EngineHost.Set(shooter, "target", first.transform.GetChild(0).GetChild(4));
@@ -920,7 +977,7 @@ public class MinigameTests
         ball.transform.position = hero.transform.position;
         EngineHost.Step(3);
         Assert.NotNull(shooter.cacheBar);
-        shooter.isGreen = true;                      // the bar's green zone, when the attack comes
+        while (shooter.cacheBar.GetComponent<PowerBar>().state != PowerBar.State.Succeed) EngineHost.Step(1);
         hero.Attack(true);
         for (int i = 0; i < 300 && first; i++) EngineHost.Step(1);
         Object.Destroy(ball);

@@ -137,7 +137,7 @@ public class PuzzleEnemyTests
     }
 
     [Fact]
-    public void ChestnutFindsThePlayerHitsItAndLosesItsHatBeforeItDies()
+    public void ChestnutFindsThePlayerHitsItAndLosesItsHatAndShellBeforeItDies()
     {
         EngineHost.Reset();
         PlayerInfo.blocked = false;                  // a dialog of another test may have left the players blocked
@@ -168,7 +168,6 @@ public class PuzzleEnemyTests
             foreach (var speed in new[] { "hullSpeed", "shellSpeed", "hatSpeed", "nakedSpeed" })
                 EngineHost.Set(nut, speed, new PlayerUtilities.Speed(2, 1));
             EngineHost.Set(nut, "stunStars", new GameObject("Stars"));
-            EngineHost.Set(nut, "mainHealth", (byte)2);
             hat = new GameObject("Hat");
             EngineHost.Set(nut, "hat", hat.transform);
             EngineHost.Set(nut, "shell", new GameObject("Shell").transform);
@@ -201,6 +200,7 @@ public class PuzzleEnemyTests
         EngineHost.Step(90);
         nutBody.Attack(hero, new Attacker.Data(1));
         Assert.False(nut.dead);
+        Assert.Equal(Chestnut.State.Naked, nut.state);   // the shell comes off
         EngineHost.Step(90);
         nutBody.Attack(hero, new Attacker.Data(1));
         Assert.True(nut.dead);

@@ -80,6 +80,8 @@ public sealed class ParabolaShooter : MonoBehaviour
             currentPlayer = null;
 
             GetComponent<TrailRenderer>().enabled = true;
+            isGreen = cacheBar.GetComponent<PowerBar>().state != PowerBar.State.Fail;
+            isDirect = cacheBar.GetComponent<PowerBar>().state == PowerBar.State.Direct;
             Destroy(cacheBar.gameObject);
 
             StartCoroutine(ShootAction(transform, new OffsetTransform(target.transform)));

@@ -40,8 +40,7 @@ public sealed class RoottreePlate : MonoBehaviour
             if (s.currentEssence == activeEssence)
                 temp += 1;
 
-        if (temp == sockets.Length)
-            isFull = true;
+        isFull = temp == sockets.Length;
 
         if (temp != solutionCount) return false;
 

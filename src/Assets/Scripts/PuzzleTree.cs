@@ -65,8 +65,8 @@ public sealed class PuzzleTree : MonoBehaviour
         float activeRatio = count == 0 ? 1 : (float)active / count;
         float goalSpeed = Mathf.Lerp(Random.Range(inactiveSpeedMin, inactiveSpeedMax), 1, activeRatio);
 
-        float time = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-        float targetTime = targetAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        float time = animator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1;
+        float targetTime = targetAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1;
         if (time != targetTime)
         {
             if (time < targetTime) ++time;

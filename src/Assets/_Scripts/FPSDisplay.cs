@@ -44,7 +44,7 @@ public sealed class FPSDisplay : MonoBehaviour
             uint decimals = (uint)(fps * 100);
 
             decimals %= 100;
-            fpsDisplayer.text = string.Format("{0}.{1} FPS", units, decimals);
+            fpsDisplayer.text = string.Format("{0}.{1:00} FPS", units, decimals);
 
             yield return waiter;
             fpsSum /= 2f;

@@ -935,6 +935,7 @@ public sealed class Player2D : Player
         
         jumping = true;
         grounded = false;
+        RefreshMaterial();
     }
 
     private void OnJumpEnd()

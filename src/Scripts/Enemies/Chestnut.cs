@@ -141,7 +141,7 @@ public sealed class Chestnut : AnimatedPlayer
                 OnHatDamage(attacker, data);
                 break;
             case State.Shell:
-                OnNakedDamage(attacker, data);
+                OnShellDamage(attacker, data);
                 break;
             case State.Naked:
                 OnNakedDamage(attacker, data);

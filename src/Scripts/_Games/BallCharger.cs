@@ -34,10 +34,10 @@ public sealed class BallCharger: MonoBehaviour
     free = false;
     field = transform.parent;
     body.isKinematic = true;
-    transform.SetParent(player.transform);
     transform.position = player.center.position;
     PowerBar bar = Instantiate(powerBar, player.center.position + Vector3.up, Quaternion.identity);
     bar.transform.SetParent(player.transform);
+    transform.SetParent(player.transform);
     player.gameObject.AddComponent<BallShooter>().Charge(this, bar);
   }
 

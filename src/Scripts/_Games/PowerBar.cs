@@ -14,6 +14,8 @@ public sealed class PowerBar: MonoBehaviour
   [SerializeField, Range(0f, 1f)] private float directSize = 0.1f;
   [SerializeField] private Transform cursor;
   [SerializeField] private float length = 1f;
+  /// <summary>Where set, the zones whose x scale gives the Succeed and Direct sizes (the Stadt-Rally scales them by distance).</summary>
+  [SerializeField] private Transform succeedZone, directZone;
 
   private float startTime;
 
@@ -32,8 +34,8 @@ public sealed class PowerBar: MonoBehaviour
     get
     {
       float distance = Mathf.Abs(value - 0.5f) * 2f;
-      if (distance <= directSize) { return State.Direct; }
-      return distance <= succeedSize ? State.Succeed : State.Fail;
+      if (distance <= (directZone ? directZone.localScale.x : directSize)) { return State.Direct; }
+      return distance <= (succeedZone ? succeedZone.localScale.x : succeedSize) ? State.Succeed : State.Fail;
     }
   }
 

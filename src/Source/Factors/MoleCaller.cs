@@ -117,7 +117,6 @@ public sealed class MoleCaller : MonoBehaviour
 		}
 		disappearEvent.Invoke();
 		appearParticles.on = true;
-		disappearEvent.Invoke();
 		var actionButton = PlayerInfo.GetPlayer(PlayerInfo.GetMainPlayer()).actionButton;
 		waveSwitcher.open = true;
 		actionButton.gameObject.SetActive(false);

@@ -138,7 +138,7 @@ public sealed class FlipSprites : MonoBehaviour
             }
         }
 
-        var curIndex = spriteIndex < 1 ? range.start + (int)(spriteIndex * range.count) : (range.start + range.count - 1);
+        var curIndex = spriteIndex >= 0 ? range.start + (int)(spriteIndex * range.count) : (range.start + range.count - 1);
 
         if (lastFrame != curIndex)
         {

@@ -15,7 +15,7 @@ public sealed partial class EssenceMap : MonoBehaviour, EssenceScannable
     #region Attributes
 
     private int previousMaterialIndex;
-    private int previousTextureIndex;
+    private int previousTextureIndex = -1;
     private int materialIndex;
     private int textureIndex;
     private bool inRegion;

@@ -118,7 +118,7 @@ public sealed class FreezeHand : MonoBehaviour
             fogLifeTime -= Time.deltaTime;
         }
 
-        if (fogLifeTime <= 0f)
+        if (frozen && fogLifeTime <= 0f)
         {
             Destroy(currentIceFog);
             frozen = false;

@@ -124,7 +124,7 @@ public sealed class SimpleRouteInput : Controller
 		{
 			return;
 		}
-		if (Vector2.Distance(player.transform.position, this.currentTarget) < 0.25f)
+		if (Vector3.Distance(player.transform.position, this.currentTarget) < 0.25f)
 		{
 			this.UpdateTarget(player, false);
 		}
