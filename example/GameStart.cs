@@ -131,7 +131,7 @@ public static class GameStart
                 log.WriteLine($"[frame {Time.frameCount}] title menu: '{slot.text.text}' selected");
     }
 
-    private static void Press(string action)
+    public static void Press(string action)
     {
         Send(action, true);
         EngineHost.Step();
@@ -192,6 +192,58 @@ public static class GameStart
         return fader.AddComponent<Fader>();
     }
 
+    /// <summary>
+    /// The settings menu, as the title and the pause menu hold it: a header, then its fourteen entries in the container that
+    /// scrolls to the selected one (camera and target invert, the camera and volume sliders with their steps, shortcuts, compass,
+    /// language, reset, exit), and the languages it offers.
+    /// </summary>
+    private static SettingsMenu BuildSettingsMenu(bool pause)
+    {
+        var settings = new GameObject("Settings Menu");
+        settings.SetActive(false);
+        var settingsMenu = settings.AddComponent<SettingsMenu>();
+        EngineHost.Set(settingsMenu, "pause", pause);
+        EngineHost.Set(settingsMenu, "translationFile", "Settings");
+        foreach (var key in new[] { "on", "off", "horizontal", "vertical", "camera" })
+            EngineHost.Set(settingsMenu, key + "Key", char.ToUpper(key[0]) + key.Substring(1));
+        var container = Child(settings, "Entries").AddComponent<RectTransform>();
+        EngineHost.Set(settingsMenu, "entryContainer", container);
+        Child(container.gameObject, "Header").AddComponent<RectTransform>();
+        var cameraFactors = new[] { 0.5f, 0.75f, 1, 1.25f, 1.5f };
+        var volumes = new[] { -80f, -20, -10, -5, -2, 0 }; // decibels, with the defaults -5, 0 and -2
+        var fields = new System.Collections.Generic.List<SettingsField>();
+        for (var i = 0; i < 14; i++) // camera and target invert, four camera sliders, three volume sliders, shortcuts, compass, language, reset, exit
+        {
+            var entry = Child(container.gameObject, "Entry " + i);
+            entry.AddComponent<RectTransform>();
+            var field = Child(entry, "Field").AddComponent<SettingsField>();
+            field.image = field.gameObject.AddComponent<Image>();
+            field.parameter = Child(entry, "Parameter").AddComponent<TextMeshProUGUI>();
+            field.status = Child(entry, "Status").AddComponent<TextMeshProUGUI>();
+            foreach (var image in new[] { "slider", "dot", "defaultMarker" })
+                EngineHost.Set(field, image, Child(entry, image).AddComponent<Image>());
+            EngineHost.Set(field, "arrows", Child(entry, "Arrows"));
+            EngineHost.Set(field, "selectionMarker", Child(entry, "Selection"));
+            if (i >= 2 && i <= 8)
+                EngineHost.Set(field, "sliderValues", i < 6 ? cameraFactors : volumes);
+            fields.Add(field);
+        }
+        EngineHost.Set(settingsMenu, "slots", fields);
+
+        var names = new[] { "English", "Deutsch", "Español", "Português", "日本語", "Français", "한국어", "简体中文", "繁體中文" };
+        var languageType = typeof(SettingsMenu).GetNestedType("Language", System.Reflection.BindingFlags.NonPublic);
+        var languages = System.Array.CreateInstance(languageType, names.Length);
+        for (var i = 0; i < names.Length; i++) // in the order of SupportedLanguage
+        {
+            var language = System.Activator.CreateInstance(languageType);
+            languageType.GetField("name").SetValue(language, names[i]);
+            languageType.GetField("code").SetValue(language, (SupportedLanguage)i);
+            languages.SetValue(language, i);
+        }
+        EngineHost.Set(settingsMenu, "languages", languages);
+        return settingsMenu;
+    }
+
     #endregion
 
     #region Scene 1: the title
@@ -204,27 +256,7 @@ public static class GameStart
         var defaultSprite = NewSprite();
         var selectedSprite = NewSprite();
 
-        var settings = new GameObject("Settings Menu");
-        settings.SetActive(false);
-        var settingsMenu = settings.AddComponent<SettingsMenu>();
-        EngineHost.Set(settingsMenu, "translationFile", "Settings");
-        foreach (var key in new[] { "on", "off", "horizontal", "vertical", "camera" })
-            EngineHost.Set(settingsMenu, key + "Key", char.ToUpper(key[0]) + key.Substring(1));
-        var fields = new System.Collections.Generic.List<SettingsField>();
-        for (var i = 0; i < 14; i++) // camera and target invert, five sliders, shortcuts, compass, language, reset, exit
-        {
-            var entry = Child(settings, "Entry " + i);
-            var field = Child(entry, "Field").AddComponent<SettingsField>();
-            field.image = field.gameObject.AddComponent<Image>();
-            field.parameter = Child(entry, "Parameter").AddComponent<TextMeshProUGUI>();
-            field.status = Child(entry, "Status").AddComponent<TextMeshProUGUI>();
-            foreach (var image in new[] { "slider", "dot", "defaultMarker" })
-                EngineHost.Set(field, image, Child(entry, image).AddComponent<Image>());
-            EngineHost.Set(field, "arrows", Child(entry, "Arrows"));
-            EngineHost.Set(field, "selectionMarker", Child(entry, "Selection"));
-            fields.Add(field);
-        }
-        EngineHost.Set(settingsMenu, "slots", fields);
+        var settingsMenu = BuildSettingsMenu(false);
 
         var security = new GameObject("Security Menu");
         security.SetActive(false);
@@ -324,6 +356,18 @@ public static class GameStart
         var info = new GameObject("Player Info").AddComponent<PlayerInfo>();
         EngineHost.Set(info, "players", new[] { new PlayerInfo.Data { player = player, camera = camera, cameraController = cameraController } });
         EngineHost.Set(info, "fader", fader);
+        EngineHost.Set(info, "pauseMenus", new AbstractMenu[] { BuildPauseMenu() });
+    }
+
+    /// <summary>The pause menu, opened with Pause and closed with Start: its submenu, the settings, then Reload.</summary>
+    private static PauseSelectionMenu BuildPauseMenu()
+    {
+        var pause = new GameObject("Pause Menu");
+        pause.SetActive(false);
+        var menu = pause.AddComponent<PauseSelectionMenu>();
+        EngineHost.Set(menu, "menus", new AbstractMenu[] { BuildSettingsMenu(true) });
+        EngineHost.Set(menu, "buttonFields", new[] { Child(pause, "Settings").AddComponent<Image>(), Child(pause, "Reload").AddComponent<Image>() });
+        return menu;
     }
 
     /// <summary>Oddo on the walk's path: his dialog starts when the player walks into him (the quest dialog, with a choice and an event).</summary>

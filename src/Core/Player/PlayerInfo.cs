@@ -138,6 +138,8 @@ public sealed class PlayerInfo : MonoBehaviour
         _usePlayerAudio = true;
         softPause = false;
         applying = 0;
+        Time.timeScale = 1;
+        AudioListener.pause = false;
         foreach (var data in players)
             data.cameraController.InitCamera(data.camera);
         SceneManager.sceneLoaded += OnSceneLoaded;
