@@ -8,12 +8,13 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The host's part of starting the game, as Unity does it from the build settings: build scene 1, the title, and build
-/// scene 2, the world, built from the game's own classes with the fields the scenes set. Then a player's input: it
+/// scene 2, the game's "Global" scene, which here holds the world too, built from the game's own classes with the fields
+/// the scenes set; and the assets the game loads by path (GameAssets). Then a player's input: it
 /// chooses New game on the title, walks in the world and answers the NPC's dialog. Everything else is the game's doing.
 /// </summary>
 public static class GameStart
 {
-    public const string TitleScene = "Title", WorldScene = "World", StartPoint = "Start";
+    public const string TitleScene = "Title", WorldScene = "Global", StartPoint = "Start";
 
     private static TextWriter log = TextWriter.Null;
     private static DialogBox dialogBox;
@@ -32,6 +33,7 @@ public static class GameStart
     {
         EngineHost.RegisterScene(TitleScene, 1, BuildTitle);
         EngineHost.RegisterScene(WorldScene, 2, BuildWorld);
+        GameAssets.HandIn();
     }
 
     /// <summary>Starts at the title, chooses New game and runs until the game has loaded the world; false if it never does.</summary>
@@ -131,7 +133,7 @@ public static class GameStart
                 log.WriteLine($"[frame {Time.frameCount}] title menu: '{slot.text.text}' selected");
     }
 
-    private static void Press(string action)
+    public static void Press(string action)
     {
         Send(action, true);
         EngineHost.Step();
@@ -139,7 +141,7 @@ public static class GameStart
         EngineHost.Step(5);
     }
 
-    private static void Send(string action, object value)
+    public static void Send(string action, object value)
     {
         log.WriteLine($"[frame {Time.frameCount}] input {action} = {value}");
         if (!Object.FindObjectOfType<PlayerInput>().Send(action, value))
@@ -273,7 +275,7 @@ public static class GameStart
     {
         var input = BuildInput();
         var fader = BuildFader();
-        BuildHud();
+        var hud = BuildHud();
         BuildDialogBox();
 
         var ground = new GameObject("Ground");
@@ -322,7 +324,7 @@ public static class GameStart
         var cameraController = cameraObject.AddComponent<PlayerCameraController>();
 
         var info = new GameObject("Player Info").AddComponent<PlayerInfo>();
-        EngineHost.Set(info, "players", new[] { new PlayerInfo.Data { player = player, camera = camera, cameraController = cameraController } });
+        EngineHost.Set(info, "players", new[] { new PlayerInfo.Data { player = player, camera = camera, cameraController = cameraController, crossHair = hud.crossHair, actionButton = hud.actionButton } });
         EngineHost.Set(info, "fader", fader);
     }
 
@@ -353,17 +355,20 @@ public static class GameStart
                 finishEvent = Logged("Oddo's dialog ends"),
                 choiceEvents = new[] { new ChoiceEvents { events = answers } },
                 nameMappings = new NameMapping[0],
-                music = new DialogMusic(),
-                hidePlayer = ActionTiming.Off // hiding the player also hides the compass, which this world has not
+                music = new DialogMusic()
             }
         };
         EngineHost.Set(npc.AddComponent<MultiDialog>(), "dialogs", new[] { dialog });
         npc.AddComponent<DialogTrigger>().autoPlay = true;
     }
 
+    /// <summary>
+    /// The player prefab: its trigger, shadow and billboarded sprite (child 2), its attack hitboxes, stun stars and cursor,
+    /// and the animation info of the outfit it wears, switched by the outfit setter.
+    /// </summary>
     private static DefaultPlayer BuildPlayer(PlayerController input)
     {
-        var playerObject = new GameObject("Player");
+        var playerObject = new GameObject("Player") { tag = "Player" };
         playerObject.transform.position = new Vector3(0, 0.5f, -6);
         var capsule = playerObject.AddComponent<CapsuleCollider>();
         capsule.height = 1;
@@ -371,36 +376,63 @@ public static class GameStart
         var player = playerObject.AddComponent<DefaultPlayer>();
         player.device = input;
         player.onLand = Logged("the player lands");
+        playerObject.AddComponent<Attackable>();
+        player.damageable = playerObject.AddComponent<Damageable>();
 
-        var material = new Material(Shader.Find("Standard"));
-        var animationInfo = ScriptableObject.CreateInstance<PlayerAnimationInfo>();
-        foreach (var set in new[] { "idle", "specialIdle", "customIdle", "walk", "brake", "fall", "attack", "stun", "stompStart", "stompEnd", "fly", "grind" })
-        {
-            var sprites = ScriptableObject.CreateInstance<FlipSpritesAnimationSet>();
-            foreach (var view in new[] { "front", "sideFront", "side", "sideBack", "back" })
-                EngineHost.Set(sprites, view, material);
-            EngineHost.Set(animationInfo, set + "AnimationSet", sprites);
-        }
-
-        var visualsObject = Child(playerObject, "Visuals");
-        visualsObject.AddComponent<MeshRenderer>().material = material;
-        var visuals = visualsObject.AddComponent<FlipSpritePlayerVisuals>();
-        visuals.animationInfo = animationInfo;
-        player.visuals = visuals;
+        var trigger = Child(playerObject, "Trigger");
+        trigger.AddComponent<SphereCollider>().isTrigger = true;
+        trigger.AddComponent<PlayerTrigger>();
 
         var shadow = Child(playerObject, "Shadow");
         shadow.AddComponent<MeshRenderer>();
         EngineHost.Set(player, "shadow", shadow.transform);
         player.jumpLandingSmoke = EngineHost.CreatePrefab("Landing Smoke");
 
-        var trigger = Child(playerObject, "Trigger");
-        trigger.AddComponent<SphereCollider>().isTrigger = true;
-        trigger.AddComponent<PlayerTrigger>();
+        var visualsObject = Child(playerObject, "Visuals");
+        visualsObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        var visuals = visualsObject.AddComponent<FlipSpritePlayerVisuals>();
+        visuals.animationInfo = GameAssets.AnimationInfo(GameAssets.GreenOutfit);
+        visualsObject.AddComponent<FlipSpritePlayerVisualsOutfitSetter>();
+        player.visuals = visuals;
+
+        // The hitboxes: the punch before the player, the spin and the stomp around it; each on while its attack lasts.
+        var hitboxes = new[]
+        {
+            ("Punch", "punchAttacker", new Vector3(0, 0, 0.5f), 0.4f),
+            ("Spin", "spinAttacker", Vector3.zero, 0.9f),
+            ("Stomp Range", "stompAttackerRange", Vector3.zero, 1.5f),
+            ("Stomp Ground", "stompAttackerGround", new Vector3(0, -0.4f, 0), 0.5f)
+        };
+        foreach (var (name, field, position, radius) in hitboxes)
+        {
+            var hitbox = Child(playerObject, name, position);
+            var collider = hitbox.AddComponent<SphereCollider>();
+            collider.isTrigger = true;
+            collider.radius = radius;
+            var attacker = hitbox.AddComponent<Attacker>();
+            attacker.enabled = false;
+            EngineHost.Set(player, field, attacker);
+        }
+        var attackRange = Child(playerObject, "Attack Range");
+        attackRange.SetActive(false);
+        EngineHost.Set(player, "attackRangeVisual", attackRange);
+        var stunStars = Child(playerObject, "Stun Stars", new Vector3(0, 0.8f, 0));
+        stunStars.SetActive(false);
+        EngineHost.Set(player, "stunStars", stunStars);
+
+        var cursorObject = new GameObject("Cursor");
+        cursorObject.transform.position = playerObject.transform.position + new Vector3(0, 1.2f, -1);
+        cursorObject.AddComponent<Rigidbody>().isKinematic = true;
+        player.cursor = cursorObject.AddComponent<PlayerCursor>();
+        EngineHost.Set(player.cursor, "looker", Child(cursorObject, "Looker").transform);
         return player;
     }
 
-    /// <summary>The world's display: coins, endurance and essence, held by the inventory.</summary>
-    private static void BuildHud()
+    /// <summary>
+    /// The world's display: coins, endurance and essence, held by the inventory; the collect icon, the compass and the cross
+    /// hair; and the action button over what the player can do.
+    /// </summary>
+    private static (CrossHair crossHair, PseudoParent actionButton) BuildHud()
     {
         var hud = new GameObject("HUD");
         hud.AddComponent<Canvas>();
@@ -429,13 +461,49 @@ public static class GameStart
         EngineHost.Set(essenceUI, "highlight", Child(essence, "Highlight").AddComponent<CanvasGroup>());
         EngineHost.Set(inventory, "essenceUI", essenceUI);
         EngineHost.Set(inventory, "shortcuts", Child(hud, "Shortcuts"));
+
+        // A collect (Savegame.Activate) of a collectible's context flies in its icon and counts it.
+        var news = Child(hud, "Quest News").AddComponent<QuestlogUpdater>();
+        var iconAnimations = new RuntimeAnimatorController();
+        iconAnimations.AddState("collect_icon");
+        var iconAnimator = Child(news.gameObject, "Collect").AddComponent<Animator>();
+        iconAnimator.runtimeAnimatorController = iconAnimations;
+        EngineHost.Set(news, "iconAnimator", iconAnimator);
+        EngineHost.Set(news, "iconImage", Child(news.gameObject, "Icon").AddComponent<Image>());
+        EngineHost.Set(news, "animatedImage", Child(news.gameObject, "Flying Icon").AddComponent<Image>());
+        EngineHost.Set(news, "iconText", Child(news.gameObject, "Count").AddComponent<TextMeshProUGUI>());
+        EngineHost.Set(news, "iconFader", Child(news.gameObject, "Icon Fader").AddComponent<CanvasGroupFader>());
+        var collectIcon = Child(hud, "Collect Icon").AddComponent<CollectIcon>();
+        var infoType = typeof(CollectIcon).GetNestedType("Info", System.Reflection.BindingFlags.NonPublic);
+        EngineHost.Set(collectIcon, "infos", System.Array.ConvertAll(new[] { Pixelbear.collectContext, Fuchs.collectContext }, context =>
+        {
+            var info = System.Activator.CreateInstance(infoType);
+            EngineHost.Set(info, "icon", NewSprite());
+            EngineHost.Set(info, "context", context);
+            return EngineHost.Set(info, "onCollect", Logged($"the collect icon shows context {context}"));
+        }));
+
+        var compass = Child(hud, "Compass").AddComponent<Compass>();
+        EngineHost.Set(compass, "directionText", Child(compass.gameObject, "Direction").AddComponent<TextMeshProUGUI>());
+
+        // The cross hair shows while the player scans or applies.
+        var crossHair = Child(hud, "Cross Hair");
+        crossHair.SetActive(false);
+        var cross = Child(crossHair, "Cross").AddComponent<Cross>();
+        EngineHost.Set(cross, "cross", cross.gameObject.AddComponent<Image>());
+        EngineHost.Set(cross, "overlay", Child(cross.gameObject, "Overlay").AddComponent<Image>());
+        EngineHost.Set(cross, "axisRotator", cross.gameObject.AddComponent<AxisRotator>());
+        var crossHairScript = crossHair.AddComponent<CrossHair>();
+        EngineHost.Set(crossHairScript, "cross", cross);
+
+        var actionButton = new GameObject("Action Button");
+        actionButton.SetActive(false);
+        return (crossHairScript, actionButton.AddComponent<PseudoParent>());
     }
 
     /// <summary>The dialog box: speaker, text, continue button and the answer selection, shown by the dialog manager.</summary>
     private static void BuildDialogBox()
     {
-        // The project's GlobalSettings asset holds the audio snapshot a dialog returns to when it ends.
-        PlayerInfo.settings.audio.defaultSnapshot = new UnityEngine.Audio.AudioMixerSnapshot();
         var box = new GameObject("Dialog Box");
         box.AddComponent<Canvas>();
         box.AddComponent<CanvasGroup>();
