@@ -7,14 +7,15 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// The host's part of starting the game, as Unity does it from the build settings: build scene 1, the title, and build
-/// scene 2, the game's "Global" scene, which here holds the world too, built from the game's own classes with the fields
-/// the scenes set; and the assets the game loads by path (GameAssets). Then a player's input: it
+/// The host's part of starting the game, as Unity does it from the build settings: build scene 1, the title; build scene 2,
+/// the game's "Global" scene (input, HUD, dialog box, player, camera, PlayerInfo, pause menu); and build scene 3, the level
+/// that the savegame's location names, which PlayerInfo loads beside it; each built from the game's own classes with the
+/// fields the scenes set; and the assets the game loads by path (GameAssets). Then a player's input: it
 /// chooses New game on the title, walks in the world and answers the NPC's dialog. Everything else is the game's doing.
 /// </summary>
 public static class GameStart
 {
-    public const string TitleScene = "Title", WorldScene = "Global", StartPoint = "Start";
+    public const string TitleScene = "Title", WorldScene = "Global", LevelScene = "Village", StartPoint = "Start";
 
     private static TextWriter log = TextWriter.Null;
     private static DialogBox dialogBox;
@@ -33,6 +34,7 @@ public static class GameStart
     {
         EngineHost.RegisterScene(TitleScene, 1, BuildTitle);
         EngineHost.RegisterScene(WorldScene, 2, BuildWorld);
+        EngineHost.RegisterScene(LevelScene, 3, BuildLevel);
         GameAssets.HandIn();
     }
 
@@ -254,7 +256,7 @@ public static class GameStart
     {
         BuildInput();
         var fader = BuildFader();
-        var initialState = new Savegame("", new SaveLocation { scene = WorldScene, point = StartPoint }) { name = "Initial State" };
+        var initialState = new Savegame("", new SaveLocation { scene = LevelScene, point = StartPoint }) { name = "Initial State" };
         var defaultSprite = NewSprite();
         var selectedSprite = NewSprite();
 
@@ -301,7 +303,7 @@ public static class GameStart
 
     #endregion
 
-    #region Scene 2: the world
+    #region Scene 2: Global
 
     private static void BuildWorld()
     {
@@ -309,46 +311,6 @@ public static class GameStart
         var fader = BuildFader();
         var hud = BuildHud();
         BuildDialogBox();
-
-        var ground = new GameObject("Ground");
-        ground.layer = LayerMask.NameToLayer("Ground");
-        ground.transform.position = new Vector3(0, -0.5f, 0);
-        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
-        EngineHost.Set(ground.AddComponent<Ground>(), "options", ScriptableObject.CreateInstance<GroundOptions>());
-
-        var start = new GameObject(StartPoint);
-        start.transform.position = new Vector3(0, 0.5f, 0);
-        var startTrigger = start.AddComponent<BoxCollider>();
-        startTrigger.isTrigger = true;
-        var checkPoint = start.AddComponent<CheckPoint>();
-        checkPoint.spawnEvent = Logged($"check point '{StartPoint}' spawns the player");
-
-        var coin = new GameObject("Coin");
-        coin.transform.position = new Vector3(0, 0.5f, 4);
-        var coinTrigger = coin.AddComponent<SphereCollider>();
-        coinTrigger.isTrigger = true;
-        var coinAnimations = new RuntimeAnimatorController();
-        coinAnimations.AddState("CollectCoin");
-        var coinAnimator = coin.AddComponent<Animator>();
-        coinAnimator.runtimeAnimatorController = coinAnimations;
-        coinAnimator.enabled = false;
-        var coinScript = coin.AddComponent<Coin>();
-        EngineHost.Set(coinScript, "animator", coinAnimator);
-        EngineHost.Set(coinScript, "renderer", coin.AddComponent<MeshRenderer>());
-        EngineHost.Set(coinScript, "trigger", coinTrigger);
-        EngineHost.Set(coinScript, "collectCoinEffect", EngineHost.CreatePrefab("Coin Effect"));
-
-        BuildNpc();
-
-        var region = new GameObject("Region");
-        region.transform.position = new Vector3(0, 1, 9);
-        var regionTrigger = region.AddComponent<BoxCollider>();
-        regionTrigger.isTrigger = true;
-        regionTrigger.size = new Vector3(6, 2, 2);
-        var events = region.AddComponent<PlayerTriggerEvents>();
-        EngineHost.Set(events, "enter", Logged("the player enters the region"));
-        EngineHost.Set(events, "leave", Logged("the player leaves the region"));
-
         var player = BuildPlayer(input);
 
         var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -370,40 +332,6 @@ public static class GameStart
         EngineHost.Set(menu, "menus", new AbstractMenu[] { BuildSettingsMenu(true) });
         EngineHost.Set(menu, "buttonFields", new[] { Child(pause, "Settings").AddComponent<Image>(), Child(pause, "Reload").AddComponent<Image>() });
         return menu;
-    }
-
-    /// <summary>Oddo on the walk's path: his dialog starts when the player walks into him (the quest dialog, with a choice and an event).</summary>
-    private static void BuildNpc()
-    {
-        var npc = new GameObject("Oddo");
-        npc.transform.position = new Vector3(0, 0.5f, 2);
-        var trigger = npc.AddComponent<BoxCollider>();
-        trigger.isTrigger = true;
-        trigger.size = new Vector3(2, 2, 1);
-        var answers = new[] { new UltEvent(), new UltEvent() };
-        for (var i = 0; i < answers.Length; i++)
-        {
-            var answer = i + 1;
-            answers[i].DynamicCalls += () => log.WriteLine($"[frame {Time.frameCount}] answer {answer} taken: '{SelectedAnswer()}'");
-        }
-        var dialog = new ParsingDialogData
-        {
-            path = "Village/OddoQuest",
-            data = new DialogData
-            {
-                namedEvents = new[] { new NamedEvent { name = "Quest", dialogEvent = Logged("the dialog's event 'Quest' runs") } },
-                characterRenderers = new CharacterRenderer[0],
-                cameras = new Transform[0],
-                events = new UltEvent[0],
-                startEvent = Logged("Oddo's dialog starts"),
-                finishEvent = Logged("Oddo's dialog ends"),
-                choiceEvents = new[] { new ChoiceEvents { events = answers } },
-                nameMappings = new NameMapping[0],
-                music = new DialogMusic()
-            }
-        };
-        EngineHost.Set(npc.AddComponent<MultiDialog>(), "dialogs", new[] { dialog });
-        npc.AddComponent<DialogTrigger>().autoPlay = true;
     }
 
     /// <summary>
@@ -585,6 +513,87 @@ public static class GameStart
         EngineHost.Set(manager, "buttonSource", box.AddComponent<AudioSource>());
         manager.speakSource = box.AddComponent<AudioSource>();
         manager.voicedCharacters = new DialogVoiceSet[0];
+    }
+
+    #endregion
+
+    #region Scene 3: the level
+
+    /// <summary>The level of the savegame's location: ground, the check point, a coin, Oddo and a trigger region.</summary>
+    private static void BuildLevel()
+    {
+        var ground = new GameObject("Ground");
+        ground.layer = LayerMask.NameToLayer("Ground");
+        ground.transform.position = new Vector3(0, -0.5f, 0);
+        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+        EngineHost.Set(ground.AddComponent<Ground>(), "options", ScriptableObject.CreateInstance<GroundOptions>());
+
+        var start = new GameObject(StartPoint);
+        start.transform.position = new Vector3(0, 0.5f, 0);
+        var startTrigger = start.AddComponent<BoxCollider>();
+        startTrigger.isTrigger = true;
+        var checkPoint = start.AddComponent<CheckPoint>();
+        checkPoint.spawnEvent = Logged($"check point '{StartPoint}' spawns the player");
+
+        var coin = new GameObject("Coin");
+        coin.transform.position = new Vector3(0, 0.5f, 4);
+        var coinTrigger = coin.AddComponent<SphereCollider>();
+        coinTrigger.isTrigger = true;
+        var coinAnimations = new RuntimeAnimatorController();
+        coinAnimations.AddState("CollectCoin");
+        var coinAnimator = coin.AddComponent<Animator>();
+        coinAnimator.runtimeAnimatorController = coinAnimations;
+        coinAnimator.enabled = false;
+        var coinScript = coin.AddComponent<Coin>();
+        EngineHost.Set(coinScript, "animator", coinAnimator);
+        EngineHost.Set(coinScript, "renderer", coin.AddComponent<MeshRenderer>());
+        EngineHost.Set(coinScript, "trigger", coinTrigger);
+        EngineHost.Set(coinScript, "collectCoinEffect", EngineHost.CreatePrefab("Coin Effect"));
+
+        BuildNpc();
+
+        var region = new GameObject("Region");
+        region.transform.position = new Vector3(0, 1, 9);
+        var regionTrigger = region.AddComponent<BoxCollider>();
+        regionTrigger.isTrigger = true;
+        regionTrigger.size = new Vector3(6, 2, 2);
+        var events = region.AddComponent<PlayerTriggerEvents>();
+        EngineHost.Set(events, "enter", Logged("the player enters the region"));
+        EngineHost.Set(events, "leave", Logged("the player leaves the region"));
+    }
+
+    /// <summary>Oddo on the walk's path: his dialog starts when the player walks into him (the quest dialog, with a choice and an event).</summary>
+    private static void BuildNpc()
+    {
+        var npc = new GameObject("Oddo");
+        npc.transform.position = new Vector3(0, 0.5f, 2);
+        var trigger = npc.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.size = new Vector3(2, 2, 1);
+        var answers = new[] { new UltEvent(), new UltEvent() };
+        for (var i = 0; i < answers.Length; i++)
+        {
+            var answer = i + 1;
+            answers[i].DynamicCalls += () => log.WriteLine($"[frame {Time.frameCount}] answer {answer} taken: '{SelectedAnswer()}'");
+        }
+        var dialog = new ParsingDialogData
+        {
+            path = "Village/OddoQuest",
+            data = new DialogData
+            {
+                namedEvents = new[] { new NamedEvent { name = "Quest", dialogEvent = Logged("the dialog's event 'Quest' runs") } },
+                characterRenderers = new CharacterRenderer[0],
+                cameras = new Transform[0],
+                events = new UltEvent[0],
+                startEvent = Logged("Oddo's dialog starts"),
+                finishEvent = Logged("Oddo's dialog ends"),
+                choiceEvents = new[] { new ChoiceEvents { events = answers } },
+                nameMappings = new NameMapping[0],
+                music = new DialogMusic()
+            }
+        };
+        EngineHost.Set(npc.AddComponent<MultiDialog>(), "dialogs", new[] { dialog });
+        npc.AddComponent<DialogTrigger>().autoPlay = true;
     }
 
     #endregion

@@ -19,7 +19,7 @@ public class StartTests
             Assert.True(GameStart.StartNewGame(log));
 
             Assert.Equal(GameStart.WorldScene, SceneManager.GetActiveScene().name);
-            Assert.Equal(new SaveLocation { scene = GameStart.WorldScene, point = GameStart.StartPoint }, Savegame.self.location);
+            Assert.Equal(new SaveLocation { scene = GameStart.LevelScene, point = GameStart.StartPoint }, Savegame.self.location);
             var checkPoint = GameObject.Find(Savegame.self.location.point).transform.position;
             Assert.True(Vector3.Distance(checkPoint, PlayerInfo.GetMainPlayer().transform.position) < 0.01f);
             Assert.Equal(GameType.Demo, Settings.gameType);
