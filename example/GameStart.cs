@@ -458,19 +458,34 @@ public static class GameStart
         var compass = Child(hud, "Compass").AddComponent<Compass>();
         EngineHost.Set(compass, "directionText", Child(compass.gameObject, "Direction").AddComponent<TextMeshProUGUI>());
 
-        // The cross hair shows while the player scans or applies.
+        // The cross hair shows while the player scans or applies; a shot sends the essence lines, and an apply leaves its hit
+        // and marks each target with a cross.
         var crossHair = Child(hud, "Cross Hair");
         crossHair.SetActive(false);
-        var cross = Child(crossHair, "Cross").AddComponent<Cross>();
-        EngineHost.Set(cross, "cross", cross.gameObject.AddComponent<Image>());
-        EngineHost.Set(cross, "overlay", Child(cross.gameObject, "Overlay").AddComponent<Image>());
-        EngineHost.Set(cross, "axisRotator", cross.gameObject.AddComponent<AxisRotator>());
         var crossHairScript = crossHair.AddComponent<CrossHair>();
-        EngineHost.Set(crossHairScript, "cross", cross);
+        EngineHost.Set(crossHairScript, "cross", BuildCross(Child(crossHair, "Cross")));
+        EngineHost.Set(crossHairScript, "multiCross", BuildCross(EngineHost.CreatePrefab("Multi Cross")));
+        foreach (var (field, name) in new[] { ("scanLine", "Scan Line"), ("damageLine", "Damage Line"), ("applyLine", "Apply Line") })
+        {
+            var line = EngineHost.CreatePrefab(name);
+            line.AddComponent<ParticleSystem>();
+            EngineHost.Set(crossHairScript, field, line);
+        }
+        EngineHost.Set(crossHairScript, "applyHit", EngineHost.CreatePrefab("Apply Hit"));
 
         var actionButton = new GameObject("Action Button");
         actionButton.SetActive(false);
         return (crossHairScript, actionButton.AddComponent<PseudoParent>());
+    }
+
+    /// <summary>A cross of the cross hair: its image, overlay and rotation, which the cross hair's sprites set.</summary>
+    private static Cross BuildCross(GameObject holder)
+    {
+        var cross = holder.AddComponent<Cross>();
+        EngineHost.Set(cross, "cross", holder.AddComponent<Image>());
+        EngineHost.Set(cross, "overlay", Child(holder, "Overlay").AddComponent<Image>());
+        EngineHost.Set(cross, "axisRotator", holder.AddComponent<AxisRotator>());
+        return cross;
     }
 
     /// <summary>The dialog box: speaker, text, continue button and the answer selection, shown by the dialog manager.</summary>
