@@ -97,42 +97,27 @@ public class StartTests
         }
     }
 
-    // New game from the start's title, with no savegame on disk.
-    private static void NewGame()
-    {
-        var dataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-        try
-        {
-            GameStart.Register();
-            Assert.True(GameStart.StartNewGame(TextWriter.Null));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
-        }
-    }
-
     // The start's player prefab punches with Attack: a crate in its reach loses a life.
     [Fact]
     public void AttackFromTheStartsPlayerHurtsADestructibleInReach()
     {
-        EngineHost.Reset();
-        NewGame();
-        var player = PlayerInfo.GetMainPlayer().transform;
-        Destructible crate = null;
-        EngineHost.Build(() =>
+        InNewDataPath(() =>
         {
-            var box = new GameObject("Crate");
-            box.transform.position = player.position + player.forward * 0.9f;
-            box.AddComponent<BoxCollider>();
-            box.AddComponent<Attackable>();
-            crate = box.AddComponent<Destructible>();
-            EngineHost.Set(crate, "lifes", (byte)2);
+            Assert.True(GameStart.StartNewGame(TextWriter.Null));
+            var player = PlayerInfo.GetMainPlayer().transform;
+            Destructible crate = null;
+            EngineHost.Build(() =>
+            {
+                var box = new GameObject("Crate");
+                box.transform.position = player.position + player.forward * 0.9f;
+                box.AddComponent<BoxCollider>();
+                box.AddComponent<Attackable>();
+                crate = box.AddComponent<Destructible>();
+                EngineHost.Set(crate, "lifes", (byte)2);
+            });
+            GameStart.Press("Attack");
+            Assert.Equal(1, TestScene.Field<byte>(crate, "lifes"));
         });
-        GameStart.Press("Attack");
-        Assert.Equal(1, TestScene.Field<byte>(crate, "lifes"));
-        Assert.Empty(EngineHost.Exceptions);
     }
 
     // The assets the start hands in: wearing outfit 1 (as the collectible menu does) switches the player's animation info
@@ -140,33 +125,34 @@ public class StartTests
     [Fact]
     public void WearingOutfit1SwitchesTheLooksAndPortraitAndABorderedEssenceRegionStarts()
     {
-        EngineHost.Reset();
-        NewGame();
-        Renderer portrait = null;
-        SphereCollider region = null;
-        EngineHost.Build(() =>
+        InNewDataPath(() =>
         {
-            portrait = new GameObject("Portrait").AddComponent<MeshRenderer>();
-            portrait.gameObject.SetActive(false);
-            portrait.sharedMaterial = Resources.Load<CharacterSprites>("Characters/Ruffy").sprites[0].material;
-            portrait.gameObject.AddComponent<DialogOutfitHandler>();
-            region = new GameObject("Region").AddComponent<SphereCollider>();
-            region.isTrigger = true;
-            var properties = region.gameObject.AddComponent<RegionProperties>();
-            properties.updateColliderScale = true;
-            properties.growSpeed = 1;
-            region.gameObject.AddComponent<EssenceRegion>().kinds = new[] { new GameObject("Fire").AddComponent<Essence>() };
-        });
-        Savegame.self.currentOutfit = 1;
-        Inventory.RefreshOutfit();
-        portrait.gameObject.SetActive(true); // a dialog shows it
-        EngineHost.Step(30);
+            Assert.True(GameStart.StartNewGame(TextWriter.Null));
+            Renderer portrait = null;
+            SphereCollider region = null;
+            EngineHost.Build(() =>
+            {
+                portrait = new GameObject("Portrait").AddComponent<MeshRenderer>();
+                portrait.gameObject.SetActive(false);
+                portrait.sharedMaterial = Resources.Load<CharacterSprites>("Characters/Ruffy").sprites[0].material;
+                portrait.gameObject.AddComponent<DialogOutfitHandler>();
+                region = new GameObject("Region").AddComponent<SphereCollider>();
+                region.isTrigger = true;
+                var properties = region.gameObject.AddComponent<RegionProperties>();
+                properties.updateColliderScale = true;
+                properties.growSpeed = 1;
+                region.gameObject.AddComponent<EssenceRegion>().kinds = new[] { new GameObject("Fire").AddComponent<Essence>() };
+            });
+            Savegame.self.currentOutfit = 1;
+            Inventory.RefreshOutfit();
+            portrait.gameObject.SetActive(true); // a dialog shows it
+            EngineHost.Step(30);
 
-        Assert.Same(Resources.Load<PlayerAnimationInfo>("Outfits/OutfitRot0AnimationInfo"), ((FlipSpritePlayerVisuals)PlayerInfo.GetMainPlayer().visuals).animationInfo);
-        Assert.Same(Resources.Load<CharacterSprites>("Characters/OutfitRot0").sprites[0].material, portrait.sharedMaterial);
-        var border = Assert.Single(TestScene.Field<Transform[]>(region.GetComponent<RegionProperties>(), "borders"));
-        Assert.True(region.radius > 0.3f);
-        Assert.Equal(Vector3.one * region.radius, border.localScale);
-        Assert.Empty(EngineHost.Exceptions);
+            Assert.Same(Resources.Load<PlayerAnimationInfo>("Outfits/OutfitRot0AnimationInfo"), ((FlipSpritePlayerVisuals)PlayerInfo.GetMainPlayer().visuals).animationInfo);
+            Assert.Same(Resources.Load<CharacterSprites>("Characters/OutfitRot0").sprites[0].material, portrait.sharedMaterial);
+            var border = Assert.Single(TestScene.Field<Transform[]>(region.GetComponent<RegionProperties>(), "borders"));
+            Assert.True(region.radius > 0.3f);
+            Assert.Equal(Vector3.one * region.radius, border.localScale);
+        });
     }
 }
