@@ -119,6 +119,13 @@ public class MinigameTests
             new[] { new PlayerInfo.Data { player = main, camera = cam.AddComponent<Camera>(), cameraController = controller, actionButton = actionButton } });
     }
 
+    static PowerBar PowerBarPrefab()
+    {
+        var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
+        EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+        return bar;
+    }
+
     static GameObject Ball(string name, BallInfo.BallKind kind, PowerBar bar)
     {
         var ball = EngineHost.CreatePrefab(name);
@@ -168,8 +175,7 @@ public class MinigameTests
             hero = Athlete("Hero", new Vector3(20, 0.4f, 0));
             World(hero);
             Hud();
-            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
-            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            var bar = PowerBarPrefab();
             var root = new GameObject("Game");
             var loot = root.AddComponent<BasketballLootSpawner>();
             EngineHost.Set(loot, "box", EngineHost.CreatePrefab("Box"));
@@ -253,8 +259,7 @@ public class MinigameTests
             Floor();
             World(Athlete("Hero", new Vector3(20, 0.4f, 0)));
             Hud();
-            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
-            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            var bar = PowerBarPrefab();
             var root = new GameObject("Game");
             var loot = root.AddComponent<BasketballLootSpawner>();
             EngineHost.Set(loot, "lootTime", 100f);
@@ -310,8 +315,7 @@ public class MinigameTests
             hero = Athlete("Hero", new Vector3(20, 0.4f, 0));
             World(hero);
             Hud();
-            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
-            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            var bar = PowerBarPrefab();
             var root = new GameObject("Game");
             var loot = root.AddComponent<BasketballLootSpawner>();
             EngineHost.Set(loot, "lootTime", 100f);
@@ -359,8 +363,7 @@ public class MinigameTests
             interrupter = holder.gameObject.AddComponent<EnemyInterrupter>();
             EngineHost.Set(interrupter, "spriteHit", new GameObject("Hit"));
             EngineHost.Set(interrupter, "spriteSteal", new GameObject("Steal"));
-            var bar = EngineHost.CreatePrefab("PowerBar").AddComponent<PowerBar>();
-            EngineHost.Set(bar, "cursor", new GameObject("Cursor").transform);
+            var bar = PowerBarPrefab();
             ball = Object.Instantiate(Ball("Ball", BallInfo.BallKind.Default, bar), new Vector3(5, 0, 0), Quaternion.identity);
         });
 
