@@ -197,7 +197,7 @@ public sealed class AnimalQuest : MonoBehaviour
 
         StopAllCoroutines();
         inTrigger = true;
-        player = other.GetComponent<Player>();
+        player = other.GetComponentInParent<Entity>() as Player;
     }
 
     void OnTriggerExit(Collider other)
