@@ -65,6 +65,9 @@ public sealed class ChestnutFollow : Controller
                 anim.speed = 1;
                 chestnut.isAttackable = true;
                 chestnut.gravity = true;
+                rb.useGravity = true;
+                attack = false;
+                jump = false;
                 return;
             }
         }
