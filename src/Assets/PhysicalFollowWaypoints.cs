@@ -16,6 +16,10 @@ public sealed class PhysicalFollowWaypoints : MonoBehaviour
 
     private void FixedUpdate()
     {
+        if ((waypoints[waypointIndex].position - thisRigidbody.position).magnitude <= speed * Time.fixedDeltaTime)
+        {
+            waypointIndex = (waypointIndex + 1) % waypoints.Length;
+        }
         thisRigidbody.MovePosition(thisRigidbody.position + (waypoints[waypointIndex].position - thisRigidbody.position).normalized * speed * Time.fixedDeltaTime);
     }
 }
