@@ -42,7 +42,7 @@ public sealed class PositionRumbleWaver : Waver
         }
         else
         {
-            _myTransform.position = startPosition + maxOffset;
+            _myTransform.position = startPosition + (space == Space.Self ? _myTransform.rotation * maxOffset : maxOffset);
         }
     }
 
