@@ -20,7 +20,7 @@ public sealed class ActivateCollider : MonoBehaviour
         if (animator)
         {
             currentClipInfo = animator.GetCurrentAnimatorClipInfo(0);
-            currentClipName = currentClipInfo[0].clip.name;
+            currentClipName = currentClipInfo.Length > 0 ? currentClipInfo[0].clip.name : null;
             clipTime = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
             if (currentClipName == targetClipName && clipTime >= 0.9f)
             {
