@@ -171,6 +171,11 @@ public sealed class BarrelJumper : Player
 			return;
 		}
 
+		if(!(jumping is null))
+		{
+			return;
+		}
+
 		onJump.Invoke();
 
 		if(!targetBarrel)
