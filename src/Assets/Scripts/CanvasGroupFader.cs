@@ -77,6 +77,7 @@ public sealed class CanvasGroupFader : MonoBehaviour
         {
             if (group.alpha > 0)
             {
+                group.blocksRaycasts = false;
                 group.alpha = 0;
                 hiddenEvent.Invoke();
                 return true;
