@@ -29,6 +29,7 @@ public sealed class FlipSpritePlayerVisuals : PlayerVisuals
     private Vector3 cursorSpawnOffset;
     
     private Coroutine doingIdle;
+    private Player beeIdlePlayer;
 
     public void SwitchAnimationInfo(PlayerAnimationInfo newAnimationInfo)
     {
@@ -285,6 +286,12 @@ public sealed class FlipSpritePlayerVisuals : PlayerVisuals
 
     public sealed override void OnStopIdle()
     {
+        if (beeIdlePlayer)
+        {
+            beeIdlePlayer.cursor.gameObject.SetActive(true);
+            beeIdlePlayer.cursor.Untarget();
+            beeIdlePlayer = null;
+        }
         if (doingIdle == null)
             return;
         StopCoroutine(doingIdle);
@@ -351,6 +358,7 @@ public sealed class FlipSpritePlayerVisuals : PlayerVisuals
             yield break;
         }
         player.cursor.gameObject.SetActive(false);
+        beeIdlePlayer = player;
         flipSprites.Animate(animationInfo.customIdleAnimationSet, true);
         SetMirror(mirrored);
     }
@@ -375,6 +383,7 @@ public sealed class FlipSpritePlayerVisuals : PlayerVisuals
             if (beeMode)
             {
                 player.cursor.gameObject.SetActive(true);
+                beeIdlePlayer = null;
                 player.cursor.transform.position = transform.position - flipSprites.transform.right * 0.4f + transform.up * 0.2f;
                 player.cursor.Untarget();
             }
