@@ -11,7 +11,7 @@ public sealed class FollowThis : MonoBehaviour
 
     void Update()
     {
-        parent.transform.position = parent.position;
+        transform.position = parent.position;
     }
 }
 #endregion
