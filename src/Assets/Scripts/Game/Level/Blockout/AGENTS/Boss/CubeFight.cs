@@ -260,7 +260,7 @@ public sealed class CubeFight : Entity
                 {
                     if (++damageCounter  >= 3)                        {
                         fightSettings.laser.SetActive(false);
-                        this.state = State.MoveUp;
+                        this.StartMoveUp();
                     }
                     else {
                         this.animator.Play("Rotate");
