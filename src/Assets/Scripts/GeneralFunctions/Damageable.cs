@@ -45,7 +45,7 @@ public class Damageable : UnityEngine.MonoBehaviour {
             defaultLives += Savegame.self.heartContainerCount;
             healthBar.Init(defaultLives, Savegame.self.extraLifeCount);
         }
-        currentLives = defaultLives;
+        currentLives = (byte)(defaultLives + (healthBar ? Savegame.self.extraLifeCount : 0));
     }
     private void HideLives(HealthBar healthBar, bool shouldRegenerate) {
         if (hiding != null)
