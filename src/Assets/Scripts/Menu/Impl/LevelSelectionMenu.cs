@@ -121,7 +121,7 @@ public sealed class LevelSelectionMenu : AbstractMenu
                 if (listIndex == 0) return false;
 
                 listIndex--;
-                pos = levelSlots.Length - 1;
+                pos = Math.Min(levelSlots.Length, scenes.Length) - 1;
                 offset = (scenes.Length - 1) - pos;
                 RecalculateImages();
                 return true;
@@ -155,8 +155,8 @@ public sealed class LevelSelectionMenu : AbstractMenu
         if (listIndex == 0) return false;
 
         listIndex--;
-        pos = levelSlots.Length - 1;
-        offset = scenes.Length - levelSlots.Length;
+        pos = Math.Min(levelSlots.Length, scenes.Length) - 1;
+        offset = scenes.Length - 1 - pos;
         RecalculateImages();
         return true;
     }
@@ -171,9 +171,9 @@ public sealed class LevelSelectionMenu : AbstractMenu
             RecalculateImages();
             return true;
         }
-        else if (pos < levelSlots.Length - 1)
+        else if (pos < Math.Min(levelSlots.Length, scenes.Length) - 1)
         {
-            pos = levelSlots.Length - 1;
+            pos = Math.Min(levelSlots.Length, scenes.Length) - 1;
             RecalculateImages();
             return true;
         }
@@ -195,7 +195,7 @@ public sealed class LevelSelectionMenu : AbstractMenu
 
     public void SelectLast()
     {
-        pos = levelSlots.Length - 1;
+        pos = Math.Min(levelSlots.Length, scenes.Length) - 1;
         offset = scenes.Length - 1 - pos;
         RecalculateImages();
     }
