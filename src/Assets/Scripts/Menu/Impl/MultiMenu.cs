@@ -10,6 +10,8 @@ public sealed class MultiMenu : AbstractMenu
         bottomLeft.ClearImages();
         topRight.ClearImages();
         bottomRight.ClearImages();
+        currentTop = true;
+        currentLeft = true;
         topLeft.SelectFirst();
     }
 
