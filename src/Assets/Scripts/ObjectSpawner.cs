@@ -106,7 +106,7 @@ public sealed class ObjectSpawner : MonoBehaviour
 
     public void Reset(bool activate)
     {
-        currentCount = 0;
+        currentCount = (uint)spawned.Count;
         spawnedCount = 0;
 
         if(activate)
