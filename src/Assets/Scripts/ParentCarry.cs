@@ -14,7 +14,7 @@ public sealed class ParentCarry : MonoBehaviour
             return;
         }
 
-        if(transform.position.y > otherTransform.position.y)
+        if(!otherTransform || transform.position.y > otherTransform.position.y)
         {
             dynamicBody.transform.position = transform.position;
             dynamicBody.transform.rotation = transform.rotation;
