@@ -14,8 +14,14 @@ public sealed class Resetcam : MonoBehaviour
 			return;
 		}
 
-		oldcam = GameObject.Find("Cutscenecam");
-		newcam = GameObject.Find("RealCamera");
+		if(oldcam == null)
+		{
+			oldcam = GameObject.Find("Cutscenecam");
+		}
+		if(newcam == null)
+		{
+			newcam = GameObject.Find("RealCamera");
+		}
 		oldcam.SetActive(false);
 		newcam.SetActive(true);
 	}
