@@ -7,7 +7,8 @@ public sealed class TestPorter : MonoBehaviour
     public RectTransform contentPanel;
     public RectTransform scrollRectTransform;
     private RectTransform defaultTransform;
-    int selection = 1;
+    private Vector2 defaultAnchoredPosition;
+    int selection = 0;
     RectTransform selectedRectTransform;
 
     public GameObject porte;
@@ -19,6 +20,7 @@ public sealed class TestPorter : MonoBehaviour
     void Start()
     {
         defaultTransform = contentPanel;
+        defaultAnchoredPosition = contentPanel.anchoredPosition;
 
         foreach (CheckPoint point in FindObjectsOfType<CheckPoint>()) {
             spawns.Add(point.gameObject);
@@ -59,7 +61,7 @@ public sealed class TestPorter : MonoBehaviour
             else if (selection >= buttonList.Count - 1)
             {
                 selection = 0;
-                contentPanel.anchoredPosition = defaultTransform.anchoredPosition;
+                contentPanel.anchoredPosition = defaultAnchoredPosition;
                 EventSystem.current.SetSelectedGameObject(buttonList[0]);
                 print(EventSystem.current.currentSelectedGameObject);
             }
