@@ -80,7 +80,9 @@ public sealed class SimpleRendererRegion : MaterialRegion
     {
         foreach (var udon in renderers)
         {
-            udon.materials[materialIndex] = material;
+            Material[] rendererMaterials = udon.materials;
+            rendererMaterials[materialIndex] = material;
+            udon.materials = rendererMaterials;
         }
 
         RefreshMaterials();
