@@ -41,6 +41,7 @@ public sealed class SnokkoGarbage : MonoBehaviour
     //Переменные корутин для остановки и переключения между разными корутинами
     private new Coroutine shooting;
     private Coroutine fading;
+    private Coroutine fadingOut;
 
     private void Start()
     {
@@ -155,8 +156,14 @@ public sealed class SnokkoGarbage : MonoBehaviour
 
         canThrow = false;
         CircleBorderInfo.SetCircleBorder(1, target.transform.position, 0f, Color.white, 0f);
-        StopCoroutine(LastChance());
-        StopCoroutine(FadeOut());
+        if (fading != null)
+        {
+            StopCoroutine(fading);
+        }
+        if (fadingOut != null)
+        {
+            StopCoroutine(fadingOut);
+        }
 
         Transform garbageFlyTransform = null;
 
@@ -228,7 +235,7 @@ public sealed class SnokkoGarbage : MonoBehaviour
     {
         if (canThrow)
         {
-            StartCoroutine(FadeOut());
+            fadingOut = StartCoroutine(FadeOut());
             GetComponentInChildren<PlayerEventTrigger>().enabled = false;
             StartCoroutine(RuffyCircle(2f));
         }
