@@ -419,7 +419,7 @@ public class CreatureRiddleTests
         EngineHost.Step(30);
         Assert.True(Vector3.Distance(plain.transform.position, hero.transform.position) < far);   // it homes in for a second
         Assert.InRange(Until(() => up.calls == 1), 80, 100);                                  // then shakes a second and rises
-        Assert.InRange(Until(() => fall.calls == 1), 25, 35);                                 // the rise counts twice: half its time
+        Assert.InRange(Until(() => fall.calls == 1), 55, 65);                                 // it rises its full second
         EngineHost.Step(2);
         Assert.True(plain.GetComponent<Rigidbody>().useGravity);
         Until(() => up.calls == 2);                                                           // the rock: a bounce, a shake, up again

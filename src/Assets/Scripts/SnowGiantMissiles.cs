@@ -81,7 +81,6 @@ public sealed class IceMissile : HomingMissile
 
             case Phase.FlyUp:
                 MoveForward(Vector3.up, 2.5f);
-                timeFlyingUp -= Time.deltaTime;
 
                 if (time >= timeFlyingUp)
                 {
