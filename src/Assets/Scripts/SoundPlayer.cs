@@ -120,6 +120,7 @@ public sealed class SoundPlayer : MonoBehaviour
 
         SetValues(externalPlayer);
         externalPlayer.PlayOneShot(sound.clip, sound.volume);
+        Destroy(externalPlayer.gameObject, sound.clip.length);
     }
 
     public void Stop(SoundSet soundSet)
