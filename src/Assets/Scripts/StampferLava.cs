@@ -131,7 +131,7 @@ public sealed class StampferLavaSwitch : MonoBehaviour
             return;
         }
 
-        if (stampferAnim.GetBool("phase3"))
+        if (stampferAnim.GetBool("phase3") && !StampferHealth.stampferDead)
         {
             return;
         }
