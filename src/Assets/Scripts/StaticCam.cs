@@ -26,6 +26,7 @@ public sealed class StaticCam : MonoBehaviour
 		{
 			AnimateParent();
 			fixedcam = 1;
+			delay = -1;
 		}
 
 		if((fixedcam == 0f))
