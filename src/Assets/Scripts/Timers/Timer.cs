@@ -20,6 +20,10 @@ public sealed class Timer : MonoBehaviour {
     }
 
     public void StartNewTimer(int time) {
+        if (runningTimer != null) {
+            StopCoroutine(runningTimer);
+        }
+
         runningTimer = StartCoroutine(RunningTimer(time));
     }
 
