@@ -114,7 +114,7 @@ public sealed class PlayAudio : MonoBehaviour
     }	
     public void UnMuteAudio()
     {
-        if (source.volume == 0)
+        if (source.mute)
         {
             source.mute = !source.mute;
         }
