@@ -27,7 +27,7 @@ public sealed class RigidbodyUpdatePosition : MonoBehaviour
         Vector3 currentPosition = _myTransform.position;
         Quaternion currentRotation = _myTransform.rotation;
 
-        thisRigidbody.velocity = currentPosition - recentPosition;
+        thisRigidbody.velocity = (currentPosition - recentPosition) / Time.fixedDeltaTime;
         thisRigidbody.MovePosition(currentPosition);
         thisRigidbody.MoveRotation(currentRotation);
 
