@@ -30,7 +30,7 @@ public sealed class FurryVillage : MonoBehaviour
 	{
 		byte count = Savegame.self.activated.Count(21U);
 		byte count2 = Savegame.self.activated.Count(23U);
-		int num = (int)count - (int)(count2 * 5);
+		int num = (int)count + 5 - (int)(count2 * 8);
 		int childCount = base.gameObject.transform.GetChild(0).childCount;
 		for (int i = childCount; i < num; i++)
 		{
