@@ -187,7 +187,7 @@ public sealed class DefaultPlayer : Walker
         {
             player.onStompStart.Invoke();
             player.finishingStomp = Utilities.InvokeDelayed(player,
-                () => { player.SetMovementType(movements.walk); }, player.stompSettings.stopDuration);
+                () => { player.SetMovementType(movements.walk); player.body.mightSwim = true; }, player.stompSettings.stopDuration);
             player.animationState.stomp = true;
             player.animationState.RefreshVisuals(player);
             player.hover = true;
@@ -715,6 +715,7 @@ public sealed class DefaultPlayer : Walker
         SwitchJumpAction(null, null);
         SwitchAttackAction(null, null);
         SwitchThrowAction(null, null);
+        SwitchSpecialAction(null, null);
         SwitchMoveChangedAction(null, null);
         body.onStartSwimming = null;
         body.onEndSwimming = null;
