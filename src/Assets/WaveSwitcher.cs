@@ -85,7 +85,7 @@ public sealed class WaveSwitcher : WaveModifier
 					
 					phase = 0f;
 
-                    switching = null;
+                    stop = true;
 				}
 			}
 				
