@@ -27,7 +27,7 @@ public sealed class BlockingCollider : MonoBehaviour
     {
         var edge = end - start;
         transform.position = new Vector3((start + edge / 2).x, transform.position.y, (start + edge / 2).z);
-        float angleToUp = Vector2.Angle(edge, transform.forward);
+        float angleToUp = Vector2.Angle(new Vector2(edge.x, edge.z), new Vector2(transform.forward.x, transform.forward.z));
         float angleToRight = 90 - angleToUp;
         transform.rotation *= Quaternion.Euler(0, -angleToRight, 0);
         col.size = new Vector3(edge.magnitude / transform.localScale.x, col.size.y, col.size.z);
@@ -38,9 +38,10 @@ public sealed class BlockingCollider : MonoBehaviour
         if (info.collider.GetComponent<Damageable>())
             return;
         var infoPos = info.transform.position;
-        if (Vector2.SignedAngle(new Vector2(blocker.transform.forward.x, blocker.transform.forward.z), new Vector2(infoPos.x, infoPos.z)) < 0)
+        if (Vector2.SignedAngle(new Vector2(blocker.transform.forward.x, blocker.transform.forward.z), new Vector2(infoPos.x - blocker.transform.position.x, infoPos.z - blocker.transform.position.z)) < 0)
             start = infoPos;
         else
             end = infoPos;
+        RecalculateCollider();
     }
 }
