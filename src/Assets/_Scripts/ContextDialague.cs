@@ -98,11 +98,11 @@ public sealed class ContextDialogue : ManualAction
 			dialog.SetDialog(indexElse);
 			return;
 		}
-		for (int i = 0; i < contextStatements.Length; i++)
+		for (int i = 0; i < spezificStatements.Length; i++)
 		{
-			if (contextStatements[i].count == tmp[progress - 1])
+			if (spezificStatements[i].count == tmp[progress - 1])
 			{
-				dialog.SetDialog(contextStatements[i].index);
+				dialog.SetDialog(spezificStatements[i].index);
 				return;
 			}
 		}
