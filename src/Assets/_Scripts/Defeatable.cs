@@ -26,7 +26,8 @@ public sealed class Defeatable : ExtendedEntity
 
 	protected override void OnDamage(Entity attacker, Attacker.Data data)
 	{
-		hitEvents[hitCount].Invoke();
+		if (hitCount < hitEvents.Length)
+			hitEvents[hitCount].Invoke();
 		hitCount++;
 		if (currentLifes > data.attackDamage)
 		{
@@ -50,6 +51,7 @@ public sealed class Defeatable : ExtendedEntity
 		{
             survivedEvent.Invoke();
             currentLifes = lifes;
+            dead = false;
 			return false;
         }
 		return true;
