@@ -25,6 +25,7 @@ public sealed class DurationEvent : MonoBehaviour
         if (remainingTime > 0)
             return;
 
+        enabled = false;
         onTimeout.Invoke();
     }
 }
