@@ -14,8 +14,8 @@ public sealed class EndResetPosition : MonoBehaviour
     /// <param name="other">Das Objekt, das den Trigger-Bereich verlässt.</param>
     private void OnTriggerExit(Collider other)
     {
-        if (other.GetComponentInParent<Entity>() is not Player)
+        if (other.GetComponentInParent<Entity>() is not Player player)
             return;
-        other.transform.position = resetPosition.position;
+        player.transform.position = resetPosition.position;
     }
 }
