@@ -214,7 +214,7 @@ public abstract class BaseMovingPlayer : Player
             return defaultStepSound;
         }
 
-        if (soundGroundTexture != currentGroundTexture)
+        if (soundGroundTexture != currentGroundTexture || currentStepSound == null)
         {
             soundGroundTexture = currentGroundTexture;
             if (!currentGroundTexture || !textureSoundMappings.TryGetValue(currentGroundTexture, out currentStepSound))
