@@ -360,5 +360,9 @@ public sealed class PlayerInfo : MonoBehaviour
     /// </summary>
     public static void FinishPixelmode() => ChangeTexturesInScene.pixelmodeActive = false;
 
-    public static void UnloadUnusedAssets() => System.GC.Collect();
+    public static void UnloadUnusedAssets()
+    {
+        System.GC.Collect();
+        Resources.UnloadUnusedAssets();
+    }
 }

@@ -78,6 +78,14 @@ namespace UnityEngine
             return null;
         }
 
+        // The stand-in holds no native memory: .NET's collector frees what nothing references.
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation operation = new AsyncOperation();
+            operation.Complete();
+            return operation;
+        }
+
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {
             List<T> result = new List<T>();
