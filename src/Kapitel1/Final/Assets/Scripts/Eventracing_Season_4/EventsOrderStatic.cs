@@ -9,6 +9,8 @@ public sealed class EventsOrderStatic : MonoBehaviour
 
     public void DoEventX()
     {
+        if (howManyDone >= xEvent.Length)
+            return;
         xEvent[howManyDone].Invoke();
         howManyDone++;
     }
