@@ -20,7 +20,8 @@ public class MeshSpritesheet : MonoBehaviour {
 
     private void Awake() {
         renderer = GetComponent<MeshRenderer>();
-        endAnimation = new UltEvent();
+        if(endAnimation == null)
+            endAnimation = new UltEvent();
     }
 
     private void OnEnable(){
