@@ -10,6 +10,7 @@ public sealed class EnemyRaceSpeed : MonoBehaviour
     
     private Animator animator;
     private float timer;
+    private float boostSpeed;
     private int collisionLayerMask;
     private GroundOptions currentGroundOptions;
 
@@ -65,6 +66,7 @@ public sealed class EnemyRaceSpeed : MonoBehaviour
     public void Boost(float duration, float speed)
     {
         timer = duration;
+        boostSpeed = speed;
         SetAnimationSpeed(speed);
         PlayParticles();
     }
@@ -97,7 +99,7 @@ public sealed class EnemyRaceSpeed : MonoBehaviour
         switch (currentGroundOptions.groundType)
         {
             case GroundOptions.GroundType.Water:
-                animator.SetFloat("speed", currentGroundOptions.speed * currentSpeed);
+                animator.SetFloat("speed", currentGroundOptions.speed * boostSpeed);
                 break;
             
             case GroundOptions.GroundType.Mud:
