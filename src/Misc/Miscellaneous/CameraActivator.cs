@@ -23,7 +23,7 @@ public sealed class CameraActivator : MonoBehaviour {
                 m.SetActive(true);
         foreach(var m in activeOutside) {
             if(m && m.activeSelf)
-                m.SetActive(true);
+                m.SetActive(false);
         }
         DestroyImmediate(gameObject);
     }
