@@ -41,6 +41,7 @@ public sealed class EssenceRegion : MaterialRegion
 	protected sealed override void Init()
 	{
 		Initialize();
+		initialized = true;
 	}
 	public void RefreshMaterials()
 	{
