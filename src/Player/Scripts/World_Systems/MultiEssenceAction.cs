@@ -78,7 +78,7 @@ public sealed class MultiEssenceAction : MonoBehaviour
     //It checks if each id is contained in the list and if the number of times it is contained is greater or equal to the number of times that the id is in ids.
     bool MatchEssencesUnordered()
     {
-        var result = true;
+        var result = false;
         foreach(var list in lists)
         {
             var ids = new bool[list.ids.Length];
@@ -90,12 +90,15 @@ public sealed class MultiEssenceAction : MonoBehaviour
                         ids[a] = ess[b] = true;
                         break;
                     }
+            var matching = true;
             foreach(var id in ids)
                 if(!id)
                 {
-                    result = false;
+                    matching = false;
                     break;
                 }
+            if(matching)
+                result = true;
         }
         return result;
     }
