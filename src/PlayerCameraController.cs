@@ -285,7 +285,7 @@ public sealed class PlayerCameraController : MonoBehaviour
               distance1 -= Mathf.Tan(Mathf.Deg2Rad * (surfaceAngle - settings.fov) / (90 - settings.fov));
             }
 
-            if (distance1 <= currentDistance) {
+            if (distance1 <= currentDistance && (!foundHit || distance1 < newCurrentDistance)) {
               foundHit = true;
               newCurrentDistance = distance1;
             }
