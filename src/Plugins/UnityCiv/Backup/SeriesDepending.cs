@@ -11,7 +11,7 @@ public sealed class SeriesDepending : MonoBehaviour {
     int missionIndex = 50;
     int count;
     int scanIndex;
-    int alreadyIndex;
+    int alreadyIndex = -1;
 
     bool foxDone;
     bool minnaDone;
@@ -22,6 +22,7 @@ public sealed class SeriesDepending : MonoBehaviour {
     public void OnTalk(int index) {
         if (tutorialState == TutorialState.Finished) {
             if (alreadyIndex == index) return;
+            if (count >= onTalkFinished.Length) return;
 
             onTalkFinished[count].Invoke();
             
