@@ -62,7 +62,8 @@ public static class ChangeTexturesInScene
             {
                 var newTex = Resize(set.original, 8);
                 Inventory.textureMappings.Add(newTex, textureIndex);
-                mat.SetTexture(id, set.pixel = newTex);
+                set.pixel = newTex;
+                RefreshIndex(mat, tex, id, texId, textureIndex);
             }
         }
         else
