@@ -330,9 +330,9 @@ public sealed class Savegame : SaveLoad
     Savegame.self.coinCount = this.coinCount;
     Savegame.self.heartContainerCount = this.heartContainerCount;
     Savegame.self.extraLifeCount = this.extraLifeCount;
-    Savegame.self.customTextures = this.customTextures;
+    Savegame.self.customTextures = (PixelTextureData[]) this.customTextures.Clone();
     Savegame.self.currentOutfit = this.currentOutfit;
-    Savegame.self.outfitInfos = this.outfitInfos;
+    Savegame.self.outfitInfos = (OutfitInfo[]) this.outfitInfos.Clone();
   }
 
   public static void Activate(ActivationIndex index)
