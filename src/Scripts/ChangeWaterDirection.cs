@@ -79,7 +79,7 @@ public sealed class ChangeWaterDirection : MonoBehaviour
             SetDirection(Direction.Left);
             essence.currentEssence = waterEssence;
         }
-        else if (waterfallLeft.currentEssence == waterfallRight.currentEssence && (waterfallLeft.currentEssence == waterEssence || waterfallLeft.currentEssence == waterEssence))
+        else if (waterfallLeft.currentEssence == waterfallRight.currentEssence && (waterfallLeft.currentEssence == waterEssence || waterfallLeft.currentEssence == iceEssence))
         {
             renderer.material = waterCourseStill;
             SetDirection(Direction.Still);
