@@ -104,6 +104,7 @@ public sealed class Coin : MonoBehaviour {
             Coin coin = spawnedCoins[i].GetComponent<Coin>();
             coin.thisCollider = spawnedCoins[i].gameObject.AddComponent<BoxCollider>();
             coin.coinType = CoinType.DefaultCoin;
+            coin.coinCount = 1;
             FlyCoinEffect(spawnedCoins[i].GetComponent<Transform>());
             coin.StartCoroutine(coin.CoinsFlying(player));
 
