@@ -177,7 +177,7 @@ public sealed class Chestnut : AnimatedPlayer
         if (shellHealth <= data.attackDamage)
         {
             hat.gameObject.SetActive(false);
-            shellHealth = 0;
+            shellHealth = maxShellHealth;
 
             onCrack?.Invoke();
         }
