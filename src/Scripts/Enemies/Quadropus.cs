@@ -29,6 +29,7 @@ public sealed class Quadropus : AnimatedPlayer
         }
         else
         {
+            attackBall = throwable;
             attackBall.transform.SetParent(throwableParent);
         }
         attackBall.transform.localPosition = throwableOffset;
