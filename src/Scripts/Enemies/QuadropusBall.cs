@@ -82,12 +82,13 @@ public sealed class QuadropusBall : Entity
         }
 
         var torque = Vector3.Cross(throwGoal - startPosition, Vector3.down);
+        throwing = null;
         Land(torque);
     }
 
     public void OnTriggerEnter(Collider col)
     {
-        if (rigidbody.isKinematic == false) return;
+        if (rigidbody.isKinematic == false || (throwing == null && !isFlying)) return;
         var entity = col.GetComponentInParent<Entity>() as Player;
 
         if (!PlayerInfo.IsPlayer(entity)) return;
