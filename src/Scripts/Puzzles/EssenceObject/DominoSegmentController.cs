@@ -93,8 +93,10 @@ public sealed class DominoSegmentController : MonoBehaviour
         timer.StopTimer();
         
         sum.ResetDefault();
-        add1.ResetDefault();
-        add2.ResetDefault();
+        if(add1)
+            add1.ResetDefault();
+        if(add2)
+            add2.ResetDefault();
         isSolved = true;
         onFinish.Invoke();
 
