@@ -20,7 +20,7 @@ public sealed class QuickTime : MonoBehaviour
             noHitDoneRecently = true;
         }
 
-        if ((Input.GetKeyDown(KeyCode.L) && noHitDoneRecently) || (timer > 1 && count == amount))
+        if (count < doneCountEvents.Length && ((Input.GetKeyDown(KeyCode.L) && noHitDoneRecently) || (timer > 1 && count == amount)))
         {
             noHitDoneRecently = false;
             doneCountEvents[count].Invoke();
