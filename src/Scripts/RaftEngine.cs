@@ -76,7 +76,7 @@ public sealed class RaftEngine : MonoBehaviour
 
     private void UpdateAnimations()
     {
-        if (powerLevel == 1f)
+        if (powerLevel >= 1f)
         {
             StartCoroutine(StopEngine());
         } else
@@ -91,8 +91,12 @@ public sealed class RaftEngine : MonoBehaviour
         yield return new WaitForSeconds(1f);
 
         float blend = wheelAnimator.GetFloat("Blend");
-        blend = Mathf.Max(0f, blend - 0.002f);
-        wheelAnimator.SetFloat("Blend", blend);
+        while (blend > 0f)
+        {
+            blend = Mathf.Max(0f, blend - 0.002f);
+            wheelAnimator.SetFloat("Blend", blend);
+            yield return null;
+        }
     }
 
     private void PowerUpEngine()
