@@ -108,7 +108,7 @@ public sealed class RegionProperties : MonoBehaviour
 
     private void OnDestroy()
     {
-        if (borderController) Destroy(borderController);
+        if (borderController) Destroy(borderController.gameObject);
     }
 
     public void Clear()
