@@ -53,5 +53,6 @@ public sealed class RoottreePlate : MonoBehaviour
         foreach (EssenceObject socket in sockets)
             socket.TryChangeEssence(inactiveEssence);
         checkingBlocked = false;
+        RefreshState();
     }
 }
