@@ -45,7 +45,7 @@ public sealed class ScoreInvestigatorTeamBattle: ScoreInvestigator
       {
         foreach (BasketballCompetitor competitor in basketBallControllerBattleRoyale.competitors)
           if (competitor.player != me && 
-              competitor.player.GetComponent<BasketballInput>().basketballTeam == BasketballInput.Team.Enemy &&
+              competitor.player.GetComponent<BasketballInput>().basketballTeam != BasketballInput.Team.Enemy &&
               !competitor.player.isActiveAndEnabled) counterPlayer++;
       }
 
