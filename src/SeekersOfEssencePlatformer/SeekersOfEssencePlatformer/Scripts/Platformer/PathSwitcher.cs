@@ -42,7 +42,7 @@ public sealed class PathSwitcher : MonoBehaviour
     [SerializeField] private PathFollower lore;
     [SerializeField] private PathSwitchingInfo[] paths;
     [SerializeField] private float[] speed;
-    [SerializeField] private bool following { get; set; }
+    [field: SerializeField] private bool following { get; set; }
 
     private uint currentPath;
     private SpeedChanges speedChanges;
