@@ -71,7 +71,9 @@ public sealed class RehMovement : MonoBehaviour {
 		goalPos = new Vector3(startX + goalX, startY, startZ + goalZ);
 
 		if (Mathf.Abs(prevPos.x - goalPos.x) < distance * 0.4) {
+			goalPos = prevPos;
 			SetGoal(-distance, distance);
+			return;
 		}
 		
 		StartCoroutine(ChangeDirection());
