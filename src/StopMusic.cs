@@ -36,8 +36,8 @@ public sealed class TextureArea : MonoBehaviour
   {
     foreach (TextureArea.CustomTexture customTexture in this.customTextures)
     {
-      TextureArea.textureMappings.Add(customTexture.texture, customTexture.mapping);
-      TextureArea.textureUnmappings.Add(customTexture.mapping, customTexture.texture);
+      TextureArea.textureMappings[customTexture.texture] = customTexture.mapping;
+      TextureArea.textureUnmappings[customTexture.mapping] = customTexture.texture;
     }
   }
 
