@@ -201,7 +201,7 @@ public sealed class ArrowDoor : MonoBehaviour
 		{
 			if (material.name == "PfeilUp (Instance)" && !isOutside)
 			{
-				base.transform.Translate(Vector3.up * Time.deltaTime * doorSpeed, Space.World);
+				base.transform.Translate(Vector3.forward * Time.deltaTime * doorSpeed, Space.World);
 				isOpening = true;
 			}
 			if (base.transform.localPosition.z >= borders)
@@ -213,7 +213,7 @@ public sealed class ArrowDoor : MonoBehaviour
 		{
 			if (material.name == "PfeilUp (Instance)" && !isOutside)
 			{
-				base.transform.Translate(Vector3.up * Time.deltaTime * doorSpeed, Space.World);
+				base.transform.Translate(Vector3.back * Time.deltaTime * doorSpeed, Space.World);
 				isOpening = true;
 			}
 			if (base.transform.localPosition.z <= borders)
