@@ -32,6 +32,7 @@ public sealed class LetterSwapper : MonoBehaviour
 
     public void SwapLetter(Letter let)
     {
+        StopAllCoroutines();
         if(letterInstance)
         {
             RemoveLetter();
