@@ -137,7 +137,7 @@ public sealed class EnemyInput : Controller
         return Utilities.RandomPosInCircle(player.origin, movementRadius, player.transform.forward, player.transform.right);
     }
 
-    [SerializeField] private bool IsGrounded(Player player)
+    private bool IsGrounded(Player player)
     {
         return player.target is Player target && target.isGrounded;
     }
