@@ -28,6 +28,10 @@ public sealed class CubeWaypointManager : MonoBehaviour
 	private void LoadSaveData()
 	{
 		currentColorCount = saveManager.colors.Count;
+		if (currentColorCount > waypointList.Length - 1)
+		{
+			return;
+		}
 		var wpCount = waypointList[currentColorCount].waypoints;
 		if (wpCount.Length != 0)
 		{
@@ -35,7 +39,7 @@ public sealed class CubeWaypointManager : MonoBehaviour
 		}
 		AddNextWaypoints(currentColorCount);
 
-		pathFolower.waypointIndex = (uint)(waypointList.Length - 1);
+		pathFolower.waypointIndex = (uint)(wpCount.Length - 1);
 	}
 
 	private void AddNextWaypoints(int index)
