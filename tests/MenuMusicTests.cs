@@ -382,6 +382,10 @@ public class MenuMusicTests
         var slots = TestScene.Field<FileMenuButton[]>(village, "levelSlots");
         Assert.Equal("1. Square", slots[0].text.text);
         Assert.Equal(Color.green, slots[0].selection.color);
+        Press(input, "Up"); // above the first list: the last level of the shorter list below
+        Assert.Equal(Color.green, TestScene.Field<FileMenuButton[]>(mill, "levelSlots")[0].selection.color);
+        Press(input, "Down"); // past its end: back to the first list
+        Assert.Equal(Color.green, slots[0].selection.color);
         Press(input, "Down");
         Press(input, "Down"); // the list scrolls on
         Assert.Equal("3. Bridge", slots[1].text.text);
