@@ -797,6 +797,9 @@ public class PuzzleBossTests
         EngineHost.Build(() =>
         {
             hero = Hero(new Vector3(-30, 0.45f, 0));
+            var feel = new GameObject("Trigger");                // a player's own trigger on a child, as the player prefab has
+            feel.transform.SetParent(hero.transform, false);
+            feel.AddComponent<SphereCollider>().isTrigger = true;
             quest = new GameObject("Quest").AddComponent<AnimalQuest>();
             quest.transform.position = new Vector3(0, 0, 50);
             quest.gameObject.AddComponent<SphereCollider>().isTrigger = true;
