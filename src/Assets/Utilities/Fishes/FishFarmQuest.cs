@@ -22,6 +22,7 @@ public sealed class FishFarmQuest : MonoBehaviour
     [SerializeField] private bool isFlying = false;
 
     private FlipSpritesAnimationSet anim;
+    private Coroutine waiting;
 
     private void Awake() {
         position = fish.transform.position;
@@ -80,7 +81,7 @@ public sealed class FishFarmQuest : MonoBehaviour
         otherAnimation = true;
         startAnim = true;
 
-        StartCoroutine(WaitingForAttack());
+        waiting = StartCoroutine(WaitingForAttack());
         
         if (!isFlying) {
             fish.Animate(animations.apply, false);
@@ -100,7 +101,7 @@ public sealed class FishFarmQuest : MonoBehaviour
         if (!isFlying) {
             fish.Animate(animations.scan);
         }
-        StopCoroutine(WaitingForAttack());
+        if (waiting != null) StopCoroutine(waiting);
         StartCoroutine(TurningBack());
         StartCoroutine(ResetAnimation());
 
