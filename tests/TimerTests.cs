@@ -33,6 +33,15 @@ public class TimerTests
         Assert.False(tick.isPlaying);
         Assert.True(end.isPlaying);
         Assert.Equal(1, counter.calls);
+
+        timer.StartTimer();                 // a new time a second in: only the new timer ends, two seconds later
+        EngineHost.Step(60);
+        timer.StartNewTimer(2);
+        EngineHost.Step(70);
+        Assert.True(tick.isPlaying);
+        Assert.Equal(1, counter.calls);
+        EngineHost.Step(60);
+        Assert.Equal(2, counter.calls);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
