@@ -675,6 +675,10 @@ public class MenuMusicTests
         EngineHost.Step(20);
         Assert.False(impact.cr_running || impact.source.isPlaying);
         Assert.Equal(1f, impact.source.volume);
+        impact.MuteAudio(); // as BaleAnimationController on a crash, and unmuted again at its next start
+        Assert.True(impact.source.mute);
+        impact.UnMuteAudio();
+        Assert.False(impact.source.mute);
 
         var stepSource = steps.GetComponent<AudioSource>();
         var first = stepSource.clip;
