@@ -507,6 +507,17 @@ public class MinigameTests
         Assert.Equal(1f, cart.GetFloat("speed"));
         Assert.False(boost.isPlaying);
 
+        // boosted on water, the cart runs at the water's share of the boost, step after step
+        PlayerInfo.settings.defaultGround.groundType = GroundOptions.GroundType.Water;
+        PlayerInfo.settings.defaultGround.speed = 0.5f;
+        cart.transform.position = new Vector3(5, 0, 0);
+        EngineHost.Step(10);
+        Assert.Equal(1.25f, cart.GetFloat("speed"));
+        PlayerInfo.settings.defaultGround.groundType = GroundOptions.GroundType.Default;
+        PlayerInfo.settings.defaultGround.speed = 1f;
+        cart.transform.position = new Vector3(5, 0, 10);
+        EngineHost.Step(180);
+
         // the line opens after its delay and counts the player only after both laps; then the player wins and the dialog starts
         EngineHost.Step(600);
         hero.transform.position = line.transform.position;
