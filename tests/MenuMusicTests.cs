@@ -199,6 +199,7 @@ public class MenuMusicTests
         QuestCounter counter = null;
         TextMeshProUGUI news = null;
         Compass compass = null;
+        CompassObject mill = null;
         GameObject flare = null;
         var oddo = ScriptableObject.CreateInstance<QuestState>();
         oddo.quest = (byte)QuestCase.Oddo;
@@ -233,7 +234,7 @@ public class MenuMusicTests
             UI<TextMeshProUGUI>("Distance", marker.transform);
             EngineHost.Set(compass, "QuestMarkerPrefab", marker);
             EngineHost.Set(compass, "directionText", UI<TextMeshProUGUI>("Direction", compass.transform));
-            var mill = new GameObject("Oddo's Mill").AddComponent<CompassObject>();
+            mill = new GameObject("Oddo's Mill").AddComponent<CompassObject>();
             mill.transform.position = new Vector3(0, 0, 20);
             EngineHost.Set(mill, "icon", Icon());
             EngineHost.Set(mill, "index", (int)oddo.quest);
@@ -272,6 +273,12 @@ public class MenuMusicTests
         EngineHost.Step();
         Assert.Equal("20", marker.GetComponentInChildren<TextMeshProUGUI>().text);
         Assert.Equal("N", TestScene.Field<TextMeshProUGUI>(compass, "directionText").text);
+        mill.gameObject.SetActive(false); // the place goes away and comes back: its marker shows again
+        EngineHost.Step();
+        mill.gameObject.SetActive(true);
+        EngineHost.Step();
+        Assert.Equal(2, compass.transform.childCount);
+        Assert.True(compass.transform.GetChild(1).gameObject.activeSelf);
         questlog.CloseAll();
         Assert.Empty(EngineHost.Exceptions);
     }
