@@ -62,7 +62,7 @@ public sealed class EnemyInput : Controller
         }
         if (moveOnLine)
         {
-            float angle = Vector2.Angle(targetPositions[1] - targetPositions[0], player.transform.forward);
+            float angle = Vector2.Angle(new Vector2(targetPositions[1].x - targetPositions[0].x, targetPositions[1].z - targetPositions[0].z), new Vector2(player.transform.forward.x, player.transform.forward.z));
             float difference = 90 - angle;
             player.transform.rotation *= Quaternion.Euler(0, -difference, 0);
         }
