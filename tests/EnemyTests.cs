@@ -326,6 +326,21 @@ public class EnemyTests
         Assert.Equal(1, died.calls);
         EngineHost.Step(80);                         // the dead one grows no ball
         Assert.Null(Held());
+
+        // A ball placed in the scene (no prefab) is taken in hand as it is.
+        Quadropus keeper = null;
+        QuadropusBall placed = null;
+        EngineHost.Build(() =>
+        {
+            keeper = Enemy<Quadropus>("Keeper", new Vector3(0, 0.5f, 50), 10, 0);
+            placed = Thing("Placed Ball", true).AddComponent<QuadropusBall>();
+            placed.rigidbody = placed.gameObject.AddComponent<Rigidbody>();
+            EngineHost.Set(keeper, "throwable", placed);
+            EngineHost.Set(keeper, "throwableParent", keeper.transform);
+            EngineHost.Set(keeper, "stunStars", Thing("Stars"));
+        });
+        EngineHost.Step(2);
+        Assert.Same(keeper.transform, placed.transform.parent);
         Assert.Empty(EngineHost.Exceptions);
     }
 
