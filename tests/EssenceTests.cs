@@ -108,6 +108,12 @@ public class EssenceTests
         Assert.Same(water, stone.currentEssence);
         Assert.StartsWith("Water", stone.GetComponent<Renderer>().sharedMaterials[0].name);
         Assert.StartsWith("Dry", wall.sharedMaterials[0].name);
+
+        // Switched off and on again, the region takes its stone back.
+        region.enabled = false;
+        Assert.Null(stone.region);
+        region.enabled = true;
+        Assert.Same(region, stone.region);
         Assert.Empty(EngineHost.Exceptions);
     }
 
