@@ -32,6 +32,10 @@ public class MinigameTests
         Assert.Equal(new[] { 1, 1, 0 }, calls);
         EngineHost.Step(70);
         Assert.Equal(new[] { 1, 1, 1 }, calls);
+        EngineHost.Step(130);
+        Press();                                     // past the last event: nothing more happens
+        Assert.Equal(new[] { 1, 1, 1 }, calls);
+        Assert.Empty(EngineHost.Exceptions);
 
         quickTime.RestartQuickTime();
         EngineHost.Step(130);
