@@ -210,9 +210,9 @@ public class EssenceTests
         var digits = new Essence[10];
         for (int i = 0; i < digits.Length; i++) digits[i] = NewEssence("Digit " + i);
         Essence one = digits[1], two = digits[2], three = digits[3];
-        EssenceObject a = null, b = null, sum = null, socket = null, fountain = null, trigger = null, visitor = null;
+        EssenceObject a = null, b = null, sum = null, socket = null, fountain = null, trigger = null, visitor = null, lone = null;
         EssenceScoreboard scoreboard = null;
-        Counter equal = null, different = null, missing = null, domino = null, tree = null, entered = null;
+        Counter equal = null, different = null, missing = null, domino = null, tree = null, entered = null, halfDomino = null;
         EngineHost.Build(() =>
         {
             PlayerInfo.settings.defaultGround = ScriptableObject.CreateInstance<GroundOptions>();
@@ -245,6 +245,15 @@ public class EssenceTests
             EngineHost.Set(controller, "anim", dominoGo.AddComponent<Animator>());
             EngineHost.Set(controller, "startClip", new AnimationClip { name = "Fall" });
             domino = TestScene.CountCalls(dominoGo, TestScene.Field<UltEvents.UltEvent>(controller, "onFinish"));
+            var half = new GameObject("Half domino").AddComponent<DominoSegmentController>();
+            lone = NewEssenceObject("Lone sum", new Vector3(18, 0, 20), two, one, two, three);
+            EngineHost.Set(half, "sum", lone);
+            EngineHost.Set(half, "add1", a);
+            EngineHost.Set(half, "essences", new[] { one, two, three });
+            EngineHost.Set(half, "timer", timer);
+            EngineHost.Set(half, "anim", half.gameObject.AddComponent<Animator>());
+            EngineHost.Set(half, "startClip", new AnimationClip { name = "Fall" });
+            halfDomino = TestScene.CountCalls(half.gameObject, TestScene.Field<UltEvents.UltEvent>(half, "onFinish"));
 
             var treeGo = new GameObject("Roottree");
             var roottree = treeGo.AddComponent<Roottree>();
@@ -302,6 +311,10 @@ public class EssenceTests
         Assert.True(sum.TryChangeEssence(three));
         EngineHost.Step(5);
         Assert.Equal(1, domino.calls);
+        // A segment with one addend only: 1 = 1.
+        Assert.True(lone.TryChangeEssence(one));
+        EngineHost.Step(5);
+        Assert.Equal(1, halfDomino.calls);
         Assert.True(b.TryChangeEssence(one));
         Assert.True(socket.TryChangeEssence(two));
         Assert.True(fountain.TryChangeEssence(two));
