@@ -127,8 +127,10 @@ public sealed class DominoSegmentController : MonoBehaviour
     {
         ignoreMatch = true;
         sum.ResetToDefault();
-        add1.ResetToDefault();
-        add2.ResetToDefault();
+        if(add1)
+            add1.ResetToDefault();
+        if(add2)
+            add2.ResetToDefault();
         
         ignoreMatch = false;
 
