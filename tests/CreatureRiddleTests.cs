@@ -70,7 +70,7 @@ public class CreatureRiddleTests
         return hero;
     }
 
-    // Job 1: the river freeze puzzle
+    // The river freeze puzzle
     [Fact]
     public void RiversCompleteOnlyWhenEachFigureLightsItsRiverAndTheRiverFreezes()
     {
@@ -138,7 +138,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 1: the tree synchronisation puzzle
+    // The tree synchronisation puzzle
     [Fact]
     public void PuzzleTreeCountsItsEssencesAndFallsIntoStepWithItsTarget()
     {
@@ -195,7 +195,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 1: a tree watered late, loops behind its target, still falls into step
+    // A tree watered late, loops behind its target, still falls into step
     [Fact]
     public void PuzzleTreeWateredLateFallsIntoStepWithItsTarget()
     {
@@ -226,7 +226,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 1: the crate riddle starts over once too few crates are left
+    // The crate riddle starts over once too few crates are left
     [Fact]
     public void KistenraetselSetsThePlayerBackAndRebuildsItselfOnceTooFewCratesAreLeft()
     {
@@ -273,7 +273,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 3: the garden hands count their attacks per phase, freeze under ice and break only while iced
+    // The garden hands count their attacks per phase, freeze under ice and break only while iced
     [Fact]
     public void GardenHandsCountTheirAttacksFreezeUnderIceAndBreakOnlyWhileIced()
     {
@@ -381,7 +381,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 3: the snow giant's ice missiles
+    // The snow giant's ice missiles
     [Fact]
     public void IceMissilesFollowShakeFlyUpFallAndBounceBeforeTheyExplodeOrLeaveIce()
     {
@@ -434,7 +434,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 4: the furries' cleaning quest
+    // The furries' cleaning quest
     [Fact]
     public void FurriesFollowAsAGroupCleanTheAreaDanceAndAreGoneAfterTheQuest()
     {
@@ -542,7 +542,7 @@ public class CreatureRiddleTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    // Job 4: butterflies
+    // Butterflies
     [Fact]
     public void ButterfliesAreCollectedOnceAndFlyOffFromThePlayerOnlyInTheirStory()
     {

@@ -4,7 +4,7 @@ using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 11: menus, quests, the map and compass, music and the visual helpers.
+// Menus, quests, the map and compass, music and the visual helpers.
 public class MenuMusicTests
 {
     static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);

@@ -3,7 +3,7 @@ using UltEvents;
 using UnityEngine;
 using Xunit;
 
-// Issue 11, job 2: Oddo advances his quest as the player comes to talk to him; FishFarmQuest's fish guards its pond
+// Oddo advances his quest as the player comes to talk to him; FishFarmQuest's fish guards its pond
 // (it has no quest progress of its own: a scene's events call its Flying).
 public class QuestTests
 {
