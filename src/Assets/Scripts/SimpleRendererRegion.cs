@@ -12,13 +12,13 @@ public sealed class SimpleRendererRegion : MaterialRegion
 
     protected override void Init()
     {
-        foreach (var udon in renderers)
+        foreach (var renderer in renderers)
         {
-            EssenceMap behaviour = udon.GetComponent<EssenceMap>();
+            EssenceMap behaviour = renderer.GetComponent<EssenceMap>();
 
             if (!behaviour)
             {
-                behaviour = udon.gameObject.AddComponent<EssenceMap>();
+                behaviour = renderer.gameObject.AddComponent<EssenceMap>();
             }
 
             behaviour.region = this;
@@ -32,14 +32,14 @@ public sealed class SimpleRendererRegion : MaterialRegion
             return;
         }
 
-        foreach (var udon in renderers)
+        foreach (var renderer in renderers)
         {
-            if (!udon)
+            if (!renderer)
             {
                 continue;
             }
 
-            RefreshMaterial(udon.materials[materialIndex], material);
+            RefreshMaterial(renderer.materials[materialIndex], material);
         }
     }
 
@@ -47,14 +47,14 @@ public sealed class SimpleRendererRegion : MaterialRegion
     {
         renderMaterials.Clear();
 
-        foreach (var udon in renderers)
+        foreach (var renderer in renderers)
         {
-            if (!udon)
+            if (!renderer)
             {
                 continue;
             }
 
-            renderMaterials.Add(udon.materials[materialIndex]);
+            renderMaterials.Add(renderer.materials[materialIndex]);
         }
     }
 
@@ -65,24 +65,24 @@ public sealed class SimpleRendererRegion : MaterialRegion
 
     void OnDisable()
     {
-        foreach (var udon in renderers)
+        foreach (var renderer in renderers)
         {
-            if (!udon)
+            if (!renderer)
             {
                 continue;
             }
 
-            udon.materials[materialIndex].DisableKeyword("REGION");
+            renderer.materials[materialIndex].DisableKeyword("REGION");
         }
     }
 
     public sealed override void Apply()
     {
-        foreach (var udon in renderers)
+        foreach (var renderer in renderers)
         {
-            Material[] rendererMaterials = udon.materials;
+            Material[] rendererMaterials = renderer.materials;
             rendererMaterials[materialIndex] = material;
-            udon.materials = rendererMaterials;
+            renderer.materials = rendererMaterials;
         }
 
         RefreshMaterials();
