@@ -36,14 +36,14 @@ public sealed class CollectibleMenu : AbstractMenu
 
     protected sealed override void ResetSelection()
     {
-        foreach (var udon in topQuests)
+        foreach (var entry in topQuests)
         {
-            udon.Refresh();
+            entry.Refresh();
         }
 
-        foreach (var udon in centerQuests)
+        foreach (var entry in centerQuests)
         {
-            udon.Refresh();
+            entry.Refresh();
         }
 
         byte heartCount = Savegame.self.heartContainerCount;
