@@ -62,7 +62,7 @@ public sealed partial class DialogManager : MonoBehaviour {
     }
     
     public static DialogEntry[] ParseDialog(string[] lines, string dialogPath, string objectName) {
-        List<DialogEntry> so = new List<DialogEntry>();
+        List<DialogEntry> entries = new List<DialogEntry>();
         string newName = ""; 
         string newText = ""; 
         DialogContinueType continueType = DialogContinueType.Default; 
@@ -81,7 +81,7 @@ public sealed partial class DialogManager : MonoBehaviour {
             
             if(line == "") {
                 if(newText != "") {
-                    so.Add(new DialogEntry(newName, newText, continueType, eventOptions, eventEnd, choiceIndex, choices.ToArray(), offset));
+                    entries.Add(new DialogEntry(newName, newText, continueType, eventOptions, eventEnd, choiceIndex, choices.ToArray(), offset));
                     newText = "";
                     continueType = DialogContinueType.Default;
                     eventOptions.Clear();
@@ -107,10 +107,10 @@ public sealed partial class DialogManager : MonoBehaviour {
         }
 
         if(newName != "" && newText != "") {
-            so.Add(new DialogEntry(newName, newText, continueType, eventOptions, eventEnd, choiceIndex, choices.ToArray(), offset));
+            entries.Add(new DialogEntry(newName, newText, continueType, eventOptions, eventEnd, choiceIndex, choices.ToArray(), offset));
         }
         
-        return so.ToArray();
+        return entries.ToArray();
     }
 
     private static void ParseEvent(string line, ref DialogContinueType continueType, ref EventOptions eventOptions, string dialogPath, string objectName, uint lineNumber) {
@@ -137,28 +137,28 @@ public sealed partial class DialogManager : MonoBehaviour {
                 }
                 string[] cLines = value.Split(new char[]{' '}, StringSplitOptions.RemoveEmptyEntries);
                 int cLength = cLines.Length;
-                CameraEvent cat = new CameraEvent();
-                cat.name = cLines[0];
+                CameraEvent cameraEvent = new CameraEvent();
+                cameraEvent.name = cLines[0];
                 for(uint m = 0; m * 2 + 2 < cLength; m++) {
                     string param = cLines[m*2 + 1].Trim();
                     string valu = cLines[m*2 + 2].Trim();
                     switch(param) {
                         case("delay"):
-                            cat.delay = float.Parse(valu, CultureInfo.InvariantCulture);
+                            cameraEvent.delay = float.Parse(valu, CultureInfo.InvariantCulture);
                             continue;
                         case("duration"):
-                            cat.duration = float.Parse(valu, CultureInfo.InvariantCulture);
+                            cameraEvent.duration = float.Parse(valu, CultureInfo.InvariantCulture);
                             continue;
                         case("offset"):
-                            cat.offset = float.Parse(valu, CultureInfo.InvariantCulture);
+                            cameraEvent.offset = float.Parse(valu, CultureInfo.InvariantCulture);
                             continue;
                         case("target"):
-                            cat.target = valu;
+                            cameraEvent.target = valu;
                             continue;
                     }
                     Debug.LogError($"Invalid parameter '{param}' in Dialog {dialogPath} auf {objectName} (Zeile {lineNumber})");
                 }
-                eventOptions.camera = cat;
+                eventOptions.camera = cameraEvent;
                 break;
             case "Sprite":
                 if(eventOptions.spriteNames != null) {
