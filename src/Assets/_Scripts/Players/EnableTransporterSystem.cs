@@ -18,22 +18,22 @@ public sealed class EnableTransporterSystem : MonoBehaviour
 
     public void Enable()
     {
-        foreach (AxisRotator ist in rotate)
+        foreach (AxisRotator rotator in rotate)
         {
-            ist.enabled = true;
+            rotator.enabled = true;
         }
-        foreach (EssenceSwitcher ist in essenceSwitchers)
+        foreach (EssenceSwitcher switcher in essenceSwitchers)
         {
-            ist.enabled = true;
+            switcher.enabled = true;
         }
-        foreach (ScrollingTexture ist in scrollBand)
+        foreach (ScrollingTexture scrollingTexture in scrollBand)
         {
-            ist.enabled = true;
+            scrollingTexture.enabled = true;
         }
 
-        foreach (EssenceObject ist in kristall)
+        foreach (EssenceObject essenceObject in kristall)
         {
-            ist.enabled = true;
+            essenceObject.enabled = true;
         }
 
         foreach (Animator animator in kristallAnim)
