@@ -22,25 +22,25 @@ public sealed class PlayerTrigger : MonoBehaviour
 
     void OnTriggerEnter(Collider col)
     {
-        foreach (var scene in col.GetComponents<ManualAction>())
+        foreach (var action in col.GetComponents<ManualAction>())
         {
-            if (scene.autoPlay)
+            if (action.autoPlay)
             {
-                if (scene.canActivate)
-                    scene.CallTrigger();
+                if (action.canActivate)
+                    action.CallTrigger();
             }
             else
             {
-                actions.Add(scene);
+                actions.Add(action);
             }
         }
         var music = col.GetComponentInParent<TriggerMusicRegion>();
         if (music)
             music.Enter();
 
-        var scene2 = col.GetComponentInParent<TriggerSceneLoaded>();
-        if (scene2)
-            scene2.Enter();
+        var sceneTrigger = col.GetComponentInParent<TriggerSceneLoaded>();
+        if (sceneTrigger)
+            sceneTrigger.Enter();
         var point = col.GetComponentInParent<CheckPoint>();
         if (point)
             point.SetSavepoint();
@@ -56,25 +56,25 @@ public sealed class PlayerTrigger : MonoBehaviour
 
     private void OnTriggerExit(Collider col)
     {
-        foreach (var scene in col.GetComponents<ManualAction>())
+        foreach (var action in col.GetComponents<ManualAction>())
         {
-            if (scene.autoPlay)
+            if (action.autoPlay)
             {
-                if (scene.canActivate)
-                    scene.Leave();
+                if (action.canActivate)
+                    action.Leave();
             }
             else
             {
-                actions.Remove(scene);
+                actions.Remove(action);
             }
         }
         var music = col.GetComponentInParent<TriggerMusicRegion>();
         if (music)
             music.Exit();
 
-        var scene2 = col.GetComponentInParent<TriggerSceneLoaded>();
-        if (scene2)
-            scene2.Exit();
+        var sceneTrigger = col.GetComponentInParent<TriggerSceneLoaded>();
+        if (sceneTrigger)
+            sceneTrigger.Exit();
 
         var evnt = col.GetComponentInParent<PlayerTriggerEvents>();
         if (evnt)
