@@ -13,22 +13,22 @@ public sealed class SetWidthToText : MonoBehaviour
   {
     this.rectTransform = this.GetComponent<RectTransform>();
     this.size = this.rectTransform.sizeDelta;
-    this.textSize = ((TMP_Text) this.text).rectTransform.sizeDelta;
+    this.textSize = this.text.rectTransform.sizeDelta;
   }
 
   private void Update()
   {
-    if ((double) ((TMP_Text) this.text).preferredWidth > 200.0)
+    if ((double) this.text.preferredWidth > 200.0)
     {
-      this.size.x = (float) (((double) ((TMP_Text) this.text).preferredWidth / 2.0) + ((double) this.size.y * 2.0));
-      this.textSize.x = (float) (((double) ((TMP_Text) this.text).preferredWidth / 2.0) + (double) this.size.y);
+      this.size.x = (float) (((double) this.text.preferredWidth / 2.0) + ((double) this.size.y * 2.0));
+      this.textSize.x = (float) (((double) this.text.preferredWidth / 2.0) + (double) this.size.y);
     }
     else
     {
-      this.size.x = ((TMP_Text) this.text).preferredWidth + this.size.y * 2f;
-      this.textSize.x = ((TMP_Text) this.text).preferredWidth + this.size.y;
+      this.size.x = this.text.preferredWidth + this.size.y * 2f;
+      this.textSize.x = this.text.preferredWidth + this.size.y;
     }
     this.rectTransform.sizeDelta = this.size;
-    ((TMP_Text) this.text).rectTransform.sizeDelta = this.textSize;
+    this.text.rectTransform.sizeDelta = this.textSize;
   }
 }
