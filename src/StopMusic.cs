@@ -46,9 +46,9 @@ public sealed class TextureArea : MonoBehaviour
     if (!material.HasProperty(name))
       return;
     Texture texture1 = material.GetTexture(name);
-    if (!(bool) (Object) texture1)
+    if (!texture1)
       return;
-    Texture texture2 = (Texture) null;
+    Texture texture2 = null;
     Dictionary<Texture, Texture> dictionary = this.useMappedTextures ? TextureArea.textureMappings : TextureArea.textureUnmappings;
     if (!dictionary.TryGetValue(texture1, out texture2))
       return;
