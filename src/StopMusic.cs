@@ -45,21 +45,21 @@ public sealed class TextureArea : MonoBehaviour
   {
     if (!material.HasProperty(name))
       return;
-    Texture texture1 = material.GetTexture(name);
-    if (!texture1)
+    Texture texture = material.GetTexture(name);
+    if (!texture)
       return;
-    Texture texture2 = null;
+    Texture replacement = null;
     Dictionary<Texture, Texture> dictionary = this.useMappedTextures ? TextureArea.textureMappings : TextureArea.textureUnmappings;
-    if (!dictionary.TryGetValue(texture1, out texture2))
+    if (!dictionary.TryGetValue(texture, out replacement))
       return;
-    material.SetTexture(name, texture2);
+    material.SetTexture(name, replacement);
   }
 
   private void ChangeTextures()
   {
-    foreach (Renderer componentsInChild in this.gameObject.GetComponentsInChildren<Renderer>())
+    foreach (Renderer renderer in this.gameObject.GetComponentsInChildren<Renderer>())
     {
-      foreach (Material material in componentsInChild.materials)
+      foreach (Material material in renderer.materials)
       {
         this.ChangeTexture(material, "_MainTex");
         this.ChangeTexture(material, "_SecondTex");
