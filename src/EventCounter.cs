@@ -57,19 +57,19 @@ public sealed class BitStorage
   {
     if ((long) context >= (long) this.data.Count)
       return 0;
-    uint num1 = this.data[(int) context];
-    byte num2 = 0;
-    uint num3 = 1;
-    while (num1 > 0U)
+    uint bits = this.data[(int) context];
+    byte count = 0;
+    uint bit = 1;
+    while (bits > 0U)
     {
-      if ((num3 & num1) != 0U)
+      if ((bit & bits) != 0U)
       {
-        num1 ^= num3;
-        ++num2;
+        bits ^= bit;
+        ++count;
       }
-      num3 <<= 1;
+      bit <<= 1;
     }
-    return num2;
+    return count;
   }
 
   public byte Count(uint context, uint max) => this.Count(context, 0, max);
@@ -78,23 +78,23 @@ public sealed class BitStorage
   {
     if ((long) context >= (long) this.data.Count)
       return 0;
-    uint num1 = this.data[(int) context];
-    byte num2 = 0;
-    int num3 = min;
-    while (num1 > 0U)
+    uint bits = this.data[(int) context];
+    byte count = 0;
+    int position = min;
+    while (bits > 0U)
     {
-      uint num4 = 1U << num3;
-      if ((num4 & num1) != 0U)
+      uint bit = 1U << position;
+      if ((bit & bits) != 0U)
       {
-        num1 ^= num4;
-        ++num2;
+        bits ^= bit;
+        ++count;
       }
-      if ((long) num3 != (long) max)
-        ++num3;
+      if ((long) position != (long) max)
+        ++position;
       else
         break;
     }
-    return num2;
+    return count;
   }
 
   public void Clear(uint context)
@@ -109,19 +109,19 @@ public sealed class BitStorage
     if ((long) context >= (long) this.data.Count)
       return new uint[0];
     uint[] indices = new uint[(int) this.Count(context)];
-    uint num1 = 0;
-    uint num2 = this.data[(int) context];
+    uint position = 0;
+    uint bits = this.data[(int) context];
     uint index = 0;
-    uint num3 = 1;
-    while (num2 > 0U)
+    uint bit = 1;
+    while (bits > 0U)
     {
-      if ((num3 & num2) != 0U)
+      if ((bit & bits) != 0U)
       {
-        num2 ^= num3;
-        indices[index++] = num1;
+        bits ^= bit;
+        indices[index++] = position;
       }
-      ++num1;
-      num3 <<= 1;
+      ++position;
+      bit <<= 1;
     }
     return indices;
   }
@@ -133,24 +133,24 @@ public sealed class BitStorage
 
   public byte[] ToBytes()
   {
-    byte[] numArray = new byte[this.data.Count * 4];
-    for (int index1 = 0; index1 < this.data.Count; ++index1)
+    byte[] result = new byte[this.data.Count * 4];
+    for (int index = 0; index < this.data.Count; ++index)
     {
-      byte[] bytes = ByteConverter.ToBytes(this.data[index1]);
-      for (int index2 = 0; index2 < 4; ++index2)
-        numArray[index1 * 4 + index2] = bytes[index2];
+      byte[] bytes = ByteConverter.ToBytes(this.data[index]);
+      for (int byteIndex = 0; byteIndex < 4; ++byteIndex)
+        result[index * 4 + byteIndex] = bytes[byteIndex];
     }
-    return numArray;
+    return result;
   }
 
   public BitStorage(byte[] bytes)
   {
     this.data = new List<uint>();
-    int num1 = bytes.Length / 4;
-    for (int index = 0; index < num1; ++index)
+    int count = bytes.Length / 4;
+    for (int index = 0; index < count; ++index)
     {
-      uint num2 = System.BitConverter.ToUInt32(bytes, index * 4);
-      this.data.Add(num2);
+      uint bits = System.BitConverter.ToUInt32(bytes, index * 4);
+      this.data.Add(bits);
     }
   }
 }
