@@ -22,19 +22,19 @@ public sealed class BitStorage
 
   public void Add(uint context, uint index)
   {
-    while ((long) this.data.Count <= (long) context)
+    while (this.data.Count <= context)
       this.data.Add(0U);
     this.data[(int) context] |= 1U << (int) index;
   }
 
   public bool Contains(uint context, uint index)
   {
-    return (long) this.data.Count > (long) context && ((int) this.data[(int) context] & 1 << (int) index) != 0;
+    return this.data.Count > context && ((int) this.data[(int) context] & 1 << (int) index) != 0;
   }
 
   public void Toggle(uint context, uint index)
   {
-    while ((long) this.data.Count <= (long) context)
+    while (this.data.Count <= context)
       this.data.Add(0U);
     this.data[(int) context] ^= 1U << (int) index;
   }
@@ -55,7 +55,7 @@ public sealed class BitStorage
 
   public byte Count(uint context)
   {
-    if ((long) context >= (long) this.data.Count)
+    if (context >= this.data.Count)
       return 0;
     uint bits = this.data[(int) context];
     byte count = 0;
@@ -76,7 +76,7 @@ public sealed class BitStorage
 
   public byte Count(uint context, int min, uint max)
   {
-    if ((long) context >= (long) this.data.Count)
+    if (context >= this.data.Count)
       return 0;
     uint bits = this.data[(int) context];
     byte count = 0;
@@ -89,7 +89,7 @@ public sealed class BitStorage
         bits ^= bit;
         ++count;
       }
-      if ((long) position != (long) max)
+      if (position != max)
         ++position;
       else
         break;
@@ -99,16 +99,16 @@ public sealed class BitStorage
 
   public void Clear(uint context)
   {
-    if ((long) context >= (long) this.data.Count)
+    if (context >= this.data.Count)
       return;
     this.data[(int) context] = 0U;
   }
 
   public uint[] Indices(uint context)
   {
-    if ((long) context >= (long) this.data.Count)
+    if (context >= this.data.Count)
       return new uint[0];
-    uint[] indices = new uint[(int) this.Count(context)];
+    uint[] indices = new uint[this.Count(context)];
     uint position = 0;
     uint bits = this.data[(int) context];
     uint index = 0;
@@ -128,7 +128,7 @@ public sealed class BitStorage
 
   public BitStorage Clone()
   {
-    return new BitStorage() { data = new List<uint>((IEnumerable<uint>) this.data) };
+    return new BitStorage() { data = new List<uint>(this.data) };
   }
 
   public byte[] ToBytes()
