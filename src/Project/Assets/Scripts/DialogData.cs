@@ -91,15 +91,15 @@ public struct EventOptions
     void InvokeCameras(Transform[] cameras)
     {
         var cameraName = camera.name;
-        var cameraIndex = System.Array.Find(cameras, (cameraInfo) => cameraInfo.name == cameraName);
-        if (!cameraIndex)
+        var cameraTransform = System.Array.Find(cameras, (cameraInfo) => cameraInfo.name == cameraName);
+        if (!cameraTransform)
         {
             Debug.LogError("Could not find camera " + cameraName);
             return;
         }
         var cameraTarget = camera.target;
-        var cameraInfo2 = camera.target is not null ? System.Array.Find(cameras, (cameraInfo) => cameraInfo.name == cameraTarget) : cameraIndex;
-        PlayerInfo.SwitchCameras(cameraIndex, cameraInfo2, camera.delay, camera.duration, camera.offset);
+        var targetTransform = camera.target is not null ? System.Array.Find(cameras, (cameraInfo) => cameraInfo.name == cameraTarget) : cameraTransform;
+        PlayerInfo.SwitchCameras(cameraTransform, targetTransform, camera.delay, camera.duration, camera.offset);
     }
     void InvokeIndexedEvents(UltEvent[] events)
     {
