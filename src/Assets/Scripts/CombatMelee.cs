@@ -11,8 +11,8 @@ public sealed class CombatMelee : StateMachineBehaviour
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateinfo, int layerindex)
     {
-        var anim2 = GameObject.Find("StampferHolder").GetComponent<Animator>();
-        anim2.SetTrigger(animTriggerName);
+        var holderAnimator = GameObject.Find("StampferHolder").GetComponent<Animator>();
+        holderAnimator.SetTrigger(animTriggerName);
     }
 }
 #endregion
