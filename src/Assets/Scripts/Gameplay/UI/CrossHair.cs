@@ -343,8 +343,8 @@ public sealed class CrossHair : MonoBehaviour
 		hit.point - cameraTransform.position
 	    ) > 45f) continue;
 
-	    var row = hit.transform.gameObject;
-	    var essence = row.GetComponentInParent<EssenceChangeable>();
+	    var hitObject = hit.transform.gameObject;
+	    var essence = hitObject.GetComponentInParent<EssenceChangeable>();
 	    if (!essence && hit.collider.isTrigger) continue;
 
 	    float hitDistance = hit.distance;
@@ -361,13 +361,13 @@ public sealed class CrossHair : MonoBehaviour
 	    {
 		applyable = null;
 
-		var map = row.GetComponent<EssenceMap>();
+		var map = hitObject.GetComponent<EssenceMap>();
 		if (!map)
 		{
-		    if (!row.GetComponent<Renderer>())
+		    if (!hitObject.GetComponent<Renderer>())
 			continue;
 
-		    map = row.AddComponent<EssenceMap>();
+		    map = hitObject.AddComponent<EssenceMap>();
 		}
 
 		map.textureCoord = hit.textureCoord;
