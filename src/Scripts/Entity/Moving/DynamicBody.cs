@@ -90,8 +90,8 @@ public sealed class DynamicBody : MonoBehaviour {
         get { return rigidbody.angularVelocity; }
         set { rigidbody.angularVelocity = value; }
     }
-    public void Boost(Vector3 boo) {
-        rigidbody.AddTorque(boo, ForceMode.Acceleration);
+    public void Boost(Vector3 torque) {
+        rigidbody.AddTorque(torque, ForceMode.Acceleration);
     }
     public void Move(Vector3 dis) {
         rigidbody.MovePosition(rigidbody.position + dis);
