@@ -212,11 +212,9 @@ public sealed class DialogData
         var lines = text.Split('\n');
         entries = DialogManager.ParseDialog(lines, path, name);
         realEnd = end ==  0 ? entries.Length : end;
-        var crs = characterRenderers;
-        var crCount = crs.Length;
-        for (var index = 0; index < crCount; index += 1)
+        for (var index = 0; index < characterRenderers.Length; index += 1)
         {
-            var cr = crs[index];
+            var cr = characterRenderers[index];
             cr.scale = cr.renderer.transform.localScale;
         }
         return true;
@@ -224,9 +222,7 @@ public sealed class DialogData
     public string ExtractText()
     {
         var total = "";
-        var entries = this.entries;
-        var count = entries.Length;
-        for (var index = 0; index < count; index += 1)
+        for (var index = 0; index < entries.Length; index += 1)
         {
             var entry = entries[index];
             total += entry.text + "\n";
