@@ -62,8 +62,8 @@ public sealed class RollstrohballenEffekte : MonoBehaviour
     {
         for (int i = 0; i < par.Length; i++) 
         { 
-            var poopID = par[i].emission;
-            rateOverDistanceEmptyCache[i] = poopID.rateOverDistance.constant;
+            var emission = par[i].emission;
+            rateOverDistanceEmptyCache[i] = emission.rateOverDistance.constant;
         }
     }
     private void GroundCheck()
@@ -131,14 +131,14 @@ public sealed class RollstrohballenEffekte : MonoBehaviour
         {
             if (state)
             {
-                var poopID = par[i].emission;
-                poopID.rateOverDistance = 0;
+                var emission = par[i].emission;
+                emission.rateOverDistance = 0;
             }
 
             else if (!state)
             {
-                var poopID = par[i].emission;
-                poopID.rateOverDistance = rateOverDistanceEmptyCache[i];
+                var emission = par[i].emission;
+                emission.rateOverDistance = rateOverDistanceEmptyCache[i];
             }
         }
     }
