@@ -18,8 +18,8 @@ public sealed class LavafallChecker : MonoBehaviour
 
     private void Update()
     {
-        var og = gameObject.GetComponent<EssenceObject>().currentEssence;
-        if (og != wasserKind)
+        var currentEssence = gameObject.GetComponent<EssenceObject>().currentEssence;
+        if (currentEssence != wasserKind)
         {
             return;
         }
