@@ -32,8 +32,8 @@ public sealed class RaceCountdown : MonoBehaviour
         var startTime = Time.time;
         while (Time.time < startTime + time)
         {
-            var mss = startTime + time - Time.time;
-            int s = (int) mss % 60; int ms = (int) (mss * 100f) % 100;
+            var remaining = startTime + time - Time.time;
+            int s = (int) remaining % 60; int ms = (int) (remaining * 100f) % 100;
             timerUI.text = string.Format("{0:00}:{1:00}", s, ms);
             yield return null;
         }
