@@ -79,11 +79,8 @@ namespace UnityEngine
         }
 
         // The stand-in holds no native memory: .NET's collector frees what nothing references.
-        public static AsyncOperation UnloadUnusedAssets()
+        public static void UnloadUnusedAssets()
         {
-            AsyncOperation operation = new AsyncOperation();
-            operation.Complete();
-            return operation;
         }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
