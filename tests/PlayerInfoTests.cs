@@ -297,6 +297,16 @@ public class PlayerInfoTests
         Assert.Equal(3, world.player.transform.position.x, 1);
         Assert.Null(Object.FindObjectOfType<TriggerSceneLoaded>());
 
+        var lever = new GameObject("Lever").AddComponent<ManualEventcounter>();   // an action with fade fires behind one fade
+        EngineHost.Set(lever, "fade", true);
+        foreach (var ev in new[] { "triggerEvent", "activateEvent", "deactivateEvent" })
+            EngineHost.Set(lever, ev, new UltEvent());
+        var pulled = TestScene.CountCalls(lever.gameObject, TestScene.Field<UltEvent>(lever, "triggerEvent"));
+        lever.CallTrigger();
+        EngineHost.Step(40);
+        Assert.Equal(1, pulled.calls);
+        EngineHost.Step(30);
+
         var switcher = new GameObject("Switcher").AddComponent<SceneSwitcher>();
         switcher.Switch();
         EngineHost.Step(10);

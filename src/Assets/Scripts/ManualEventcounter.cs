@@ -13,14 +13,7 @@ public sealed class ManualEventcounter : ManualAction {
 	int counter;
 
 	protected sealed override void Trigger (Player player) {
-		if (fade) {
-			PlayerInfo.Fade (
-				delegate {
-					triggerEvent.Invoke ();
-				});
-		} else {
-			triggerEvent.Invoke ();
-		}
+		triggerEvent.Invoke ();
 	}
 
 	protected sealed override void OnActivate () {
