@@ -224,6 +224,48 @@ public class PlayerInfoTests
         Assert.Empty(EngineHost.Exceptions);
     }
 
+    // A detector on the player marks a target ahead, the jump carries the player to it, and leaving the target gives the jump back.
+    [Fact]
+    public void TargetDetectorMarksTheTargetAheadJumpsThePlayerToItAndGivesTheJumpBack()
+    {
+        NewGame();
+        World world = null;
+        EngineHost.Build(() => world = new World());
+        EngineHost.Step(40);
+        var reach = world.player.gameObject.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 4;
+        var detector = world.player.gameObject.AddComponent<ObjectsDetector>();
+        EngineHost.Set(detector, "players", new Player[] { world.player });
+        EngineHost.Set(detector, "duration", 6f);
+        EngineHost.Step(2);                               // the floor enters the detector first
+        var start = world.player.transform.position;
+        var post = new GameObject("Post");
+        post.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        var target = new GameObject("Target");
+        target.transform.SetParent(post.transform);
+        target.transform.position = start + new Vector3(0, 0, 3);
+        target.AddComponent<BoxCollider>();
+        target.AddComponent<TargetObject>();
+        var mark = new GameObject("Mark");
+        mark.SetActive(false);
+        mark.transform.SetParent(target.transform);
+        EngineHost.Step(2);
+        Assert.True(mark.activeSelf);
+
+        world.input.Send("Jump", true);
+        EngineHost.Step(25);
+        Assert.True(world.player.transform.position.z > start.z + 2);
+        EngineHost.Step(10);
+        target.transform.position += new Vector3(0, 0, 20);
+        EngineHost.Step(60);
+        world.input.Send("Jump", false);
+        world.input.Send("Jump", true);
+        EngineHost.Step(1);
+        Assert.True(world.player.GetComponent<Rigidbody>().velocity.y > 0);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
     [Fact]
     public void CoinsPickedUpRaiseTheSavegameAndDisplayAndPayingTakesThem()
     {

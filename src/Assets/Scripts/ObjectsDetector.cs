@@ -76,8 +76,6 @@ public sealed class ObjectsDetector : MonoBehaviour
 			return;
 		}
 
-		entered = true;
-
 		TargetObject targetObject = col.GetComponent<TargetObject>();
 
 		if(targetObject == null)
@@ -90,6 +88,7 @@ public sealed class ObjectsDetector : MonoBehaviour
 			return;
 		}
 
+		entered = true;
 		objects.Add(targetObject);
 
 		jumpCache = player.SwitchJumpAction(ParabolaJump, null);
@@ -106,7 +105,6 @@ public sealed class ObjectsDetector : MonoBehaviour
 		{
 			return;
 		}
-		entered = false;
 
 		TargetObject targetObject = col.GetComponent<TargetObject>();
 
@@ -120,7 +118,8 @@ public sealed class ObjectsDetector : MonoBehaviour
 			return;
 		}
 
-		player.SwitchJumpAction(ParabolaJump, null);
+		entered = false;
+		player.SwitchJumpAction(jumpCache.onStart, jumpCache.onEnd);
 		objects.Remove(targetObject);
 	}
 
