@@ -2,7 +2,7 @@ using UnityEngine;
 
 public sealed class ButterflyMovement : MonoBehaviour
 {
-	public void OnTriggerEnter(Collider col)
+	public void OnTriggerStay(Collider col)
 	{
 		var player = col.GetComponentInParent<Entity>() as Player;
 		if (!PlayerInfo.IsPlayer(player)) return;

@@ -554,6 +554,7 @@ public class CreatureRiddleTests
         {
             hero = Hero(new Vector3(-10, 0, 0));
             mover = Box("Flying", new Vector3(0, 0, 0), true).AddComponent<ButterflyMovement>();
+            mover.transform.localScale = Vector3.one * 4;
         });
         EngineHost.Step(1);                               // the savegame comes after PlayerInfo's start: it would place the player
         Savegame.self = new Savegame("Test", new SaveLocation());
@@ -584,8 +585,11 @@ public class CreatureRiddleTests
         EngineHost.Step(2);
         Assert.Equal(Vector3.zero, mover.transform.position);
         hero.transform.position = Vector3.zero;
+        EngineHost.Step(5);
+        Assert.True(mover.transform.position.x > 2);      // it flies on while the player is in reach
+        var away = mover.transform.position;
         EngineHost.Step(2);
-        Assert.Equal(new Vector3(50 * Time.fixedDeltaTime, 0, 0), mover.transform.position);   // one hop per entry
+        Assert.Equal(away, mover.transform.position);
         Assert.Empty(EngineHost.Exceptions);
     }
 }
